@@ -225,5 +225,9 @@ namespace Ixledor.ServiceComms.IxledorNOWServiceClient {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         ENABLED,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Connected,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Connecting,
     }
 }
