@@ -1,8 +1,10 @@
 using System;
+using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Windows.Forms;
 using LorriMex.Utilities.UI.Controls;
+using LorriMex.Utilities.UI.Controls.Design;
 using Xunit;
 
 public class TabControlTests
@@ -114,7 +116,6 @@ public class TabControlTests
 			Assert.Equal(2, d.Tabs.Controls.Count);
 			Assert.Equal("-8921314281", d.Tabs.Controls[0].Site.Name);
 			Assert.Equal("-8921314282", d.Tabs.Controls[1].Site.Name);
-			Assert.Equal("-8921314282", d.Tabs.Controls[1].Text);
 			Assert.Same(d.Tabs.Controls[1], d.Tabs.SelectedTab);
 		}
 	}
@@ -161,6 +162,19 @@ public class TabControlTests
 			d.Press(Center(d.Tabs.GetRightArrowBounds()));
 			Assert.Equal(x - 10, d.Tabs.GetTabBounds(0).X);
 			Assert.Equal(3, d.Tabs.SelectedIndex);
+		}
+	}
+
+	[Fact]
+	public void PageTextEditGoesThroughPageDesigner()
+	{
+		using (Designed d = new Designed())
+		{
+			d.AddTab();
+			PropertyDescriptor text = TypeDescriptor.GetProperties(d.Tabs.SelectedTab)["Text"];
+			Assert.Equal(typeof(YaTabPageDesigner), text.ComponentType);
+			text.SetValue(d.Tabs.SelectedTab, "Page");
+			Assert.Equal("Page", d.Tabs.SelectedTab.Text);
 		}
 	}
 }
