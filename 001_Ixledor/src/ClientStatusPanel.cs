@@ -35,7 +35,7 @@ internal partial class ClientStatusPanel : FlagControl {
     }
 
     private void SetImages() {
-        Theme t = ThemeProvider.GetInstance();
+        Theme t = ThemeProvider.GetTheme();
         this.toggleButton.HoverImage = t.BoxOver;
         this.toggleButton.Image = t.BoxDefault;
         this.toggleButton.PressedImage = t.BoxDown;
@@ -55,7 +55,7 @@ internal partial class ClientStatusPanel : FlagControl {
         // ApplyStateChanged relies on when called before the row is shown.
         hWnd = this.Handle;
         clientData = d;
-        Theme t = ThemeProvider.GetInstance();
+        Theme t = ThemeProvider.GetTheme();
         titleLabel.ForeColor = t.ColorFontDark;
         subtitleLabel.ForeColor = t.ColorFontMedium;
     }
@@ -123,7 +123,7 @@ internal partial class ClientStatusPanel : FlagControl {
         // Invoke runs the update on the thread that owns the handle and blocks until it finishes,
         // so SetFlag may be called from any thread.
         this.Invoke(new UpdateDelegate(delegate() {
-            Theme t = ThemeProvider.GetInstance();
+            Theme t = ThemeProvider.GetTheme();
             // True applies the theme's dark and medium font colours, the same ones the constructor
             // sets; false turns both labels white.
             if (behindTheme) {

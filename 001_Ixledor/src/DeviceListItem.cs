@@ -133,7 +133,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
         OnIconButtonDoubleClick();
         // Idle clients accept no drops, and refreshClient keeps this in step with later state
         // changes.
-        if (clientData.state == ClientState.IDLE)
+        if (clientData.state == ClientState.Disconnected)
         {
             AllowDrop = false;
         }
@@ -282,8 +282,8 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
         updateClientNameLabel();
         setUIAccessRights();
         // The service panel is shown only for ACTIVE or non-Ixledor clients.
-        SetPanelVisible(clientData.state == ClientState.ACTIVE || clientData.state == ClientState.NOT_IXLEDOR_CLIENT);
-        if (clientData.state == ClientState.IDLE)
+        SetPanelVisible(clientData.state == ClientState.Connected || clientData.state == ClientState.Networked);
+        if (clientData.state == ClientState.Disconnected)
         {
             AllowDrop = false;
         }
@@ -317,7 +317,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
                 double activeSeconds;
                 // Only an ACTIVE client adds time since dateconnected; for any other state only
                 // the stored total counts.
-                if (clientData.state != ClientState.ACTIVE)
+                if (clientData.state != ClientState.Connected)
                 {
                     activeSeconds = 0d;
                 }
@@ -359,10 +359,10 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
                 (clientData.MacString != null ? "\nMac: " + clientData.MacString : string.Empty);
             // Non-Ixledor clients have no connection history, so their tooltip stops after name,
             // IP, vendor and MAC.
-            if (clientData.state != ClientState.NOT_IXLEDOR_CLIENT)
+            if (clientData.state != ClientState.Networked)
             {
                 toolTipText += "\nTime First Connected: " + clientData.datefirstseen.ToString() +
-                    (clientData.state == ClientState.ACTIVE ? string.Empty : "\nTime Last Connected: " + clientData.dateconnected.ToString()) +
+                    (clientData.state == ClientState.Connected ? string.Empty : "\nTime Last Connected: " + clientData.dateconnected.ToString()) +
                     (clientData.totalConnections != 0 ? "\n# Times Connected: " + clientData.totalConnections.ToString() : string.Empty) +
                     (ts.TotalSeconds != 0 ? "\nTime Healthy: " + cts : string.Empty);
             }
@@ -430,8 +430,8 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
                 // the device-type text.
                 if (!statusSuppressed)
                 {
-                    if ((clientData.state == ClientState.ACTIVE) ||
-                        (clientData.state == ClientState.NOT_IXLEDOR_CLIENT))
+                    if ((clientData.state == ClientState.Connected) ||
+                        (clientData.state == ClientState.Networked))
                     {
                         // Personal Cloud takes precedence over the vendor-class check. A vci
                         // starting with "Apple" marks an Apple device, and anything else is
@@ -530,7 +530,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
             {
                 // accessRights is read only for Ixledor clients. If it is null, the exception is
                 // caught below and the indicator is hidden.
-                if (clientData.state == ClientState.NOT_IXLEDOR_CLIENT)
+                if (clientData.state == ClientState.Networked)
                     this.actionButtonOne.Visible = false;
                 else if (clientData.accessRights.Internet == true)
                 {
@@ -557,7 +557,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
             {
                 // Non-Ixledor clients always count as having local access, so their service
                 // buttons stay enabled.
-                if (clientData.state == ClientState.NOT_IXLEDOR_CLIENT)
+                if (clientData.state == ClientState.Networked)
                 {
                     this.actionButtonTwo.Visible = false;
                     this.toggleButton.Enabled = true;
@@ -778,12 +778,12 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
     private void cmDevelopmentTools_Opening(object sender, System.ComponentModel.CancelEventArgs e)
     {
         // Connect is offered only for IDLE clients and is hidden for ACTIVE and all other states.
-        if (clientData.state == ClientState.ACTIVE)
+        if (clientData.state == ClientState.Connected)
         {
             connectMenuItem.Enabled = false;
             connectMenuItem.Visible = false;
         }
-        else if (clientData.state == ClientState.IDLE)
+        else if (clientData.state == ClientState.Disconnected)
         {
             connectMenuItem.Enabled = true;
             connectMenuItem.Visible = true;
@@ -793,7 +793,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
             connectMenuItem.Enabled = false;
             connectMenuItem.Visible = false;
         }
-        if (clientData.state == ClientState.NOT_IXLEDOR_CLIENT)
+        if (clientData.state == ClientState.Networked)
         {
             forceNameChangeToolStripMenuItem.Enabled = false;
             forceNameChangeToolStripMenuItem.Visible = false;
@@ -804,7 +804,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
             forceNameChangeToolStripMenuItem.Visible = true;
         }
 
-        if (clientData.state == ClientState.NOT_IXLEDOR_CLIENT)
+        if (clientData.state == ClientState.Networked)
         {
             internetMenuItem.Enabled = false;
             internetMenuItem.Visible = false;
@@ -832,7 +832,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
 
         // The address can be copied only for ACTIVE or non-Ixledor clients that have a non-empty
         // IP. In every other case the item is hidden.
-        if ((clientData.state == ClientState.ACTIVE) || (clientData.state == ClientState.NOT_IXLEDOR_CLIENT))
+        if ((clientData.state == ClientState.Connected) || (clientData.state == ClientState.Networked))
         {
             if (!String.IsNullOrEmpty(clientData.IP))
             {
@@ -861,17 +861,17 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
         {
             items.Add(cd.hostname);
         }
-        else if ((cd.state == ClientState.ACTIVE) && (string.IsNullOrEmpty(cd.IP)))
+        else if ((cd.state == ClientState.Connected) && (string.IsNullOrEmpty(cd.IP)))
         {
             items.Add("<Find Device>");
         }
-        else if (cd.state != ClientState.NOT_IXLEDOR_CLIENT)
+        else if (cd.state != ClientState.Networked)
         {
             items.Add("NA");
         }
 
-        if ((cd.state == ClientState.ACTIVE) ||
-            (cd.state == ClientState.NOT_IXLEDOR_CLIENT))
+        if ((cd.state == ClientState.Connected) ||
+            (cd.state == ClientState.Networked))
         {
             if (!string.IsNullOrEmpty(cd.IP))
             {

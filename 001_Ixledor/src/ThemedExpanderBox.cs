@@ -12,14 +12,14 @@ internal sealed class ThemedExpanderBox : CollapsibleBox {
     /// </summary>
     protected override void setExpanderImages(bool e) {
         if (e) {
-            Theme t = ThemeProvider.GetInstance();
+            Theme t = ThemeProvider.GetTheme();
             this.bttnExpander.RestImage = t.ListExpandDefault;
             this.bttnExpander.PressedImage = t.ListExpandDown;
             this.bttnExpander.HoverImage = t.ListExpandOver;
             ((PictureBox)bttnExpander).Image = t.ListExpandDefault;
             return;
         }
-        Theme v = ThemeProvider.GetInstance();
+        Theme v = ThemeProvider.GetTheme();
         this.bttnExpander.RestImage = v.ListCollapseDefault;
         this.bttnExpander.PressedImage = v.ListCollapseDown;
         this.bttnExpander.HoverImage = v.ListCollapseOver;

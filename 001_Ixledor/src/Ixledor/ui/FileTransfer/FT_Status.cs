@@ -9,6 +9,7 @@ namespace Ixledor.ui.FileTransfer
     [DataContract]
     public enum FT_Status
     {
+        [EnumMember]PENDING,  //Offered and not yet answered
         [EnumMember]OFFERED,  //They sent us an offer to transfer
         [EnumMember]TRANSFERRING,  //We accepted and are transferring
         [EnumMember]COMPLETE,   //Transfer complete

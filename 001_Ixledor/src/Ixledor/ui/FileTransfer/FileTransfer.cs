@@ -724,5 +724,4 @@ namespace Ixledor.ui.FileTransfer
 
     
 
-    public enum FT_Status { PENDING, INPROGRESS, REJECTED, FAILURE, CANCELLED, COMPLETE }
 }
