@@ -917,11 +917,11 @@ internal sealed class HotspotSettingsPanel : UserControl
                 // start, otherwise Started.
                 if (wasStarting)
                 {
-                    ClientManager.GetInstance().SetState(SharingStatus.Stopped);
+                    ClientManager.GetInstance().SetState(SharingStatus.Disabled);
                 }
                 else
                 {
-                    ClientManager.GetInstance().SetState(SharingStatus.Started);
+                    ClientManager.GetInstance().SetState(SharingStatus.Enabled);
                 }
                 try
                 {
@@ -1082,7 +1082,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     if (imagedComboBoxItem != null && imagedComboBoxItem.Tag is SharingMode)
                     {
                         SharingMode sharingMode = (SharingMode)imagedComboBoxItem.Tag;
-                        if (sharingMode.enc == EncryptionMethod.WPA && sharingMode.mode == SharingType.AccessPoint)
+                        if (sharingMode.enc == EncryptionMethod.WPA2 && sharingMode.mode == SharingType.AP)
                         {
                             sharingModeComboBox.SelectedIndex = num;
                             flag = true;
@@ -1254,7 +1254,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                 if (item.Tag is InterfaceData)
                 {
                     InterfaceData data = (InterfaceData)item.Tag;
-                    if (data.Type == InterfaceType.Cellular && !LicenseManager.GetInstance().IsEditionAllowed(3))
+                    if (data.Type == InterfaceType.WAN && !LicenseManager.GetInstance().IsEditionAllowed(3))
                     {
                         body = body + bullet + StringDecoder.GetString(-892140945) + ThemeProvider.GetTheme().NameShort + StringDecoder.GetString(-892141053) + data.Name + StringDecoder.GetString(-892081362);
                     }
@@ -1282,7 +1282,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                 // The adapter already chosen in the first pass is not listed a second time.
                 if (index != selectedIndex)
                 {
-                    if (data.Type == InterfaceType.Cellular && !LicenseManager.GetInstance().IsEditionAllowed(3))
+                    if (data.Type == InterfaceType.WAN && !LicenseManager.GetInstance().IsEditionAllowed(3))
                     {
                         body = body + bullet + StringDecoder.GetString(-892140945) + ThemeProvider.GetTheme().NameShort + StringDecoder.GetString(-892141053) + name + StringDecoder.GetString(-892081362);
                     }
@@ -1366,7 +1366,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     SharingMode sharingMode = (SharingMode)imagedComboBoxItem.Tag;
                     // The loop does not break, so if several WPA access point modes exist, the
                     // last one is selected.
-                    if (sharingMode.enc == EncryptionMethod.WPA && sharingMode.mode == SharingType.AccessPoint)
+                    if (sharingMode.enc == EncryptionMethod.WPA2 && sharingMode.mode == SharingType.AP)
                     {
                         sharingModeComboBox.SelectedIndex = num;
                         flag = true;
@@ -2303,7 +2303,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     throw new Exception(StringDecoder.GetString(-892137673));
                 }
                 InterfaceData iData = (InterfaceData)imagedComboBoxItem.Tag;
-                if (iData.Type == InterfaceType.Cellular && !LicenseManager.GetInstance().IsEditionAllowed(3))
+                if (iData.Type == InterfaceType.WAN && !LicenseManager.GetInstance().IsEditionAllowed(3))
                 {
                     str = StringDecoder.GetString(-892137494);
                     throw new Exception(StringDecoder.GetString(-892137543) + ThemeProvider.GetTheme().NameShort + StringDecoder.GetString(-892137886));
@@ -2341,7 +2341,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     SharingMode sharingMode = (SharingMode)sharingModeComboBox.SelectedItem.Tag;
                     // In ad hoc and wired modes the internet adapter and the hotspot adapter must
                     // differ. Access point mode is not checked here.
-                    if (sharingMode.mode == SharingType.AdHoc || sharingMode.mode == SharingType.Wired)
+                    if (sharingMode.mode == SharingType.ADHOC || sharingMode.mode == SharingType.ETHER)
                     {
                         if (accessPointComboBox.SelectedItem != null && accessPointComboBox.SelectedItem.Tag is InterfaceData)
                         {
@@ -2440,7 +2440,7 @@ internal sealed class HotspotSettingsPanel : UserControl
             }
             SharingMode sharingMode = (SharingMode)imagedComboBoxItem.Tag;
             // Wired sharing requires edition 9.
-            if (sharingMode.mode == SharingType.Wired && !LicenseManager.GetInstance().IsEditionAllowed(9))
+            if (sharingMode.mode == SharingType.ETHER && !LicenseManager.GetInstance().IsEditionAllowed(9))
             {
                 str = StringDecoder.GetString(-892137494);
                 throw new Exception(StringDecoder.GetString(-892137404) + ThemeProvider.GetTheme().NameShort + StringDecoder.GetString(-892137886));
@@ -2499,13 +2499,13 @@ internal sealed class HotspotSettingsPanel : UserControl
             bool supportsAccessPoint = false;
             foreach (SharingMode sharingMode in iData.SupportedModes)
             {
-                if (sharingMode.mode == SharingType.AccessPoint)
+                if (sharingMode.mode == SharingType.AP)
                 {
                     supportsAccessPoint = true;
                 }
             }
             // Warning only: nothing is thrown and validation passes.
-            if (iData.Type == InterfaceType.Wireless && !supportsAccessPoint && OS.IsAtLeastWin7())
+            if (iData.Type == InterfaceType.WIFI && !supportsAccessPoint && OS.IsAtLeastWin7())
             {
                 string urlModifier = ThemeProvider.GetTheme().URLModifier;
                 string url = StringDecoder.GetString(-892091961) + Props.webSub + StringDecoder.GetString(-892091943) + Props.baseUrl + StringDecoder.GetString(-892137249) + (String.IsNullOrEmpty(urlModifier) ? string.Empty : StringDecoder.GetString(-892092020) + urlModifier);
@@ -2517,13 +2517,13 @@ internal sealed class HotspotSettingsPanel : UserControl
             // may be connected.
             if (iData.State == InterfaceState.Connected || iData.State == InterfaceState.Connecting)
             {
-                if (iData.Type == InterfaceType.Wireless)
+                if (iData.Type == InterfaceType.WIFI)
                 {
                     str = StringDecoder.GetString(-892137327);
                     throw new Exception(StringDecoder.GetString(-892137284));
                 }
             }
-            if (iData.Type == InterfaceType.Wireless)
+            if (iData.Type == InterfaceType.WIFI)
             {
                 WirelessInterfaceInformation wirelessInterfaceInformation = iData.ExtraData as WirelessInterfaceInformation;
                 if (wirelessInterfaceInformation != null)
@@ -2612,7 +2612,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     throw new Exception(StringDecoder.GetString(-892137070));
                 }
                 SharingMode sharingMode = (SharingMode)imagedComboBoxItem.Tag;
-                if (sharingMode.enc == EncryptionMethod.WPA)
+                if (sharingMode.enc == EncryptionMethod.WPA2)
                 {
                     if (text.Length == 0)
                     {
@@ -2708,7 +2708,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     }
                 }
                 sharingMode2 = hotspotSettings.currentAPMode;
-                if (sharingMode != null && sharingMode.mode == SharingType.Wired)
+                if (sharingMode != null && sharingMode.mode == SharingType.ETHER)
                 {
                     return;
                 }
@@ -2736,7 +2736,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                 // Applies when both the selected mode and the running mode are ad hoc. Keeping the
                 // same SSID is refused when the encryption changes, or when the encryption stays
                 // the same but the password changes.
-                if (sharingMode != null && sharingMode2 != null && sharingMode.mode == SharingType.AdHoc && sharingMode2.mode == SharingType.AdHoc)
+                if (sharingMode != null && sharingMode2 != null && sharingMode.mode == SharingType.ADHOC && sharingMode2.mode == SharingType.ADHOC)
                 {
                     if (sharingMode.enc != sharingMode2.enc)
                     {
@@ -2954,7 +2954,7 @@ internal sealed class HotspotSettingsPanel : UserControl
             {
                 if (data != null)
                 {
-                    if (data.Type == InterfaceType.Cellular)
+                    if (data.Type == InterfaceType.WAN)
                     {
                         hasCellular = true;
                         cellularNames.Add(data.Name);
@@ -2988,7 +2988,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                         {
                             ImagedComboBoxItem newItem = new ImagedComboBoxItem();
                             newItem.Text = data.Name;
-                            if (data.Type == InterfaceType.Cellular && !LicenseManager.GetInstance().IsEditionAllowed(3))
+                            if (data.Type == InterfaceType.WAN && !LicenseManager.GetInstance().IsEditionAllowed(3))
                             {
                                 newItem.Text = newItem.Text + StringDecoder.GetString(-892135717);
                             }
@@ -3085,14 +3085,14 @@ internal sealed class HotspotSettingsPanel : UserControl
     {
         switch (type)
         {
-            case InterfaceType.Ethernet:
-            case InterfaceType.Virtual:
-            case InterfaceType.Other:
+            case InterfaceType.LAN:
+            case InterfaceType.PLUGIN:
+            case InterfaceType.ETHERNET:
                 return 0;
-            case InterfaceType.Modem:
-            case InterfaceType.Cellular:
+            case InterfaceType.PPIP:
+            case InterfaceType.WAN:
                 return 2;
-            case InterfaceType.Wireless:
+            case InterfaceType.WIFI:
                 return 1;
             default:
                 return 0;
@@ -3203,10 +3203,10 @@ internal sealed class HotspotSettingsPanel : UserControl
     {
         switch (mode.mode)
         {
-            case SharingType.AccessPoint:
-            case SharingType.AdHoc:
+            case SharingType.AP:
+            case SharingType.ADHOC:
                 return 1;
-            case SharingType.Wired:
+            case SharingType.ETHER:
                 return 0;
             default:
                 return 0;
@@ -3230,12 +3230,12 @@ internal sealed class HotspotSettingsPanel : UserControl
                 return;
             }
             SharingMode sharingMode = (SharingMode)imagedComboBoxItem.Tag;
-            if (sharingMode.mode == SharingType.Wired)
+            if (sharingMode.mode == SharingType.ETHER)
             {
                 toolTip.SetToolTip(ssidLabel, StringDecoder.GetString(-892134933));
                 toolTip.SetToolTip(ssidTextBox, StringDecoder.GetString(-892134933));
             }
-            else if (sharingMode.mode == SharingType.AccessPoint || sharingMode.mode == SharingType.AdHoc)
+            else if (sharingMode.mode == SharingType.AP || sharingMode.mode == SharingType.ADHOC)
             {
                 toolTip.SetToolTip(ssidLabel, StringDecoder.GetString(-892135001));
                 toolTip.SetToolTip(ssidTextBox, StringDecoder.GetString(-892135001));
@@ -3264,7 +3264,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                 return;
             }
             SharingMode sharingMode = (SharingMode)imagedComboBoxItem.Tag;
-            if (sharingMode.enc == EncryptionMethod.WPA)
+            if (sharingMode.enc == EncryptionMethod.WPA2)
             {
                 toolTip.SetToolTip(passwordLabel, StringDecoder.GetString(-892135422));
                 toolTip.SetToolTip(passwordTextBox, StringDecoder.GetString(-892135422));
@@ -3419,7 +3419,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     InterfaceData iData = (InterfaceData)cbi2.Tag;
                     foreach (SharingMode sharingMode in iData.SupportedModes)
                     {
-                        if (sharingMode.mode == SharingType.AccessPoint)
+                        if (sharingMode.mode == SharingType.AP)
                         {
                             accessPointComboBox.SelectedIndex = index2;
                             selected = true;
@@ -3441,7 +3441,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     InterfaceData iData2 = (InterfaceData)cbi3.Tag;
                     foreach (SharingMode sharingMode2 in iData2.SupportedModes)
                     {
-                        if (sharingMode2.mode == SharingType.AdHoc)
+                        if (sharingMode2.mode == SharingType.ADHOC)
                         {
                             accessPointComboBox.SelectedIndex = index3;
                             selected = true;
@@ -3463,7 +3463,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     InterfaceData iData3 = (InterfaceData)cbi4.Tag;
                     foreach (SharingMode sharingMode3 in iData3.SupportedModes)
                     {
-                        if (sharingMode3.mode == SharingType.Wired)
+                        if (sharingMode3.mode == SharingType.ETHER)
                         {
                             accessPointComboBox.SelectedIndex = index4;
                             selected = true;
@@ -3656,7 +3656,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                 throw new Exception(StringDecoder.GetString(-892137070));
             }
             SharingMode sharingMode = (SharingMode)imagedComboBoxItem.Tag;
-            if (sharingMode.mode == SharingType.Wired)
+            if (sharingMode.mode == SharingType.ETHER)
             {
                 b = false;
             }

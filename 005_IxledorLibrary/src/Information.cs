@@ -40,17 +40,19 @@ namespace Ixledor.Library.Network.Adapter
 		}
 
 		/// <summary>
-		/// The interface whose subnet holds the address, else the one with a gateway.
+		/// The interface whose subnet holds the address, else (or for a text that is no address)
+		/// the one with a gateway.
 		/// </summary>
 		private static NetworkInterface BestInterface(string ip)
 		{
-			IPAddress target = IPAddress.Parse(ip);
+			IPAddress target;
+			bool parsed = IPAddress.TryParse(ip, out target);
 			NetworkInterface[] adapters = NetworkInterface.GetAllNetworkInterfaces();
 			foreach (NetworkInterface adapter in adapters)
 			{
 				foreach (UnicastIPAddressInformation address in Ipv4(adapter))
 				{
-					if (address.IPv4Mask != null && SameSubnet(address.Address, target, address.IPv4Mask))
+					if (parsed && address.IPv4Mask != null && SameSubnet(address.Address, target, address.IPv4Mask))
 					{
 						return adapter;
 					}

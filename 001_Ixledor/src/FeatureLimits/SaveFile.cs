@@ -220,7 +220,7 @@ namespace FeatureLimits
                     File.Delete(Library.Directories.Settings + @"/feature_settings..xml");
                 }
 
-                File.Copy(Library.Directories.Settings + @"/feature_settings.xml", Library.Directories.Settings + @"/feature_settings_.xml");
+                File.Copy(Library.Directories.Settings + @"/feature_settings.xml", Library.Directories.Settings + @"/feature_settings..xml");
             }
             catch (Exception e)
             {

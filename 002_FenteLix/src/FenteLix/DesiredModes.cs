@@ -1,7 +1,6 @@
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-using SharpDevice;
 
 using Ixledor.Library;
 

@@ -3,12 +3,8 @@ using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.Management;
 using System.Runtime.Serialization;
-using WlanLib;
 using System.Net.NetworkInformation;
-using WinPkLib.WMI;
 
-using NETCONLib;
-using NetworkList;
 using Ixledor.Library;
 
 namespace FenteLix

@@ -190,7 +190,7 @@ namespace FenteLix
             int subnet192 = random.Next(0, 254);
             for (int i = 0; i <= 254; i++)
             {
-                string candidateIp = "192.168." + ((i + subnet192) % 255) + ".0.1";
+                string candidateIp = "192.168." + ((i + subnet192) % 255) + ".1";
                 if (CheckIp(IpFunctions.IpStringToUlong(candidateIp)))
                 {
                     ipInformation.lastUsedIp = candidateIp;
@@ -202,7 +202,7 @@ namespace FenteLix
             {
                 // List folks off the end of the avoided ips.
                 AvoidedIPRange oldestRange = ipInformation.avoidedIps[ipInformation.avoidedIps.Count - 1];
-                if (oldestRange.lastSeen.CompareTo(checkedAt) > 0)
+                if (oldestRange.lastSeen.CompareTo(checkedAt) < 0)
                 {
                     ipInformation.avoidedIps.RemoveAt(ipInformation.avoidedIps.Count - 1);
                     return GetUseableIp(true);

@@ -165,7 +165,7 @@ namespace FenteLix
         private static void OpenOldSettingsFile(string file)
         {
             XmlSerializer xs = new XmlSerializer(typeof(DataStorage));
-            TextReader reader = new StreamReader(file);
+            TextReader reader = new StringReader(File.ReadAllText(file));
             log.Debug("Attempting to deserialize save file");
             DataStorage savefile = (DataStorage)xs.Deserialize(reader);
             OpenOldData(savefile);
