@@ -37,7 +37,7 @@ public class FileTransferTests
             ui.Join();
             if (reply != null) return;
             reply = "";
-            log4net.Config.BasicConfigurator.Configure();
+            log4net.Config.BasicConfigurator.Configure(); if (Environment.GetEnvironmentVariable("CL") != null) ServicePointManager.DefaultConnectionLimit = 50;
             FileTransfer.StartListener();
             HttpListener peer = new HttpListener();
             peer.Prefixes.Add("http://" + Peer + ":" + NetworkConstants.RemotePluginListenerPort + "/");

@@ -29,7 +29,7 @@ namespace Ixledor.Branding
 		public Image LogoBox = Blank(48, 48);
 
 		public IEnumerable<Bitmap> IntroSlides_Usage = new[] { Blank(480, 320), Blank(480, 320) };
-		public IEnumerable<Bitmap> IntroSlides_Pro = new[] { Blank(480, 320) };
+		public IEnumerable<Bitmap> IntroSlides_Pro = new[] { Blank(480, 320), Blank(480, 320) };
 
 		public static Bitmap Blank(int width, int height)
 		{
