@@ -1,15 +1,84 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
 using System.Reflection;
+using System.ServiceModel;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Ixledor.ServiceComms.IxledorNOWServiceClient;
+using Ixledor.ui.FileTransfer;
 using Ixledor.UiElements;
 using Scannify;
 using Xunit;
+using F = FenteLix;
 
-// The client list (DeviceListItem, ClientNode, DeviceTile) in a real Form (run under xvfb-run mono).
-public class ClientListTests
+// FenteLix's service that refuses every change of a client's access rights.
+public class RefusingService : F.IxledorNOWService, F.IxledorWCF
 {
+	void F.IxledorWCF.SetClientAccessInternet(F.IxledorNOWClientData c, bool allow) { throw new FaultException("refused"); }
+	void F.IxledorWCF.SetClientAccessLocal(F.IxledorNOWClientData c, bool allow) { throw new FaultException("refused"); }
+}
+
+// The client list (DeviceListItem, ClientNode, DeviceTile), run under xvfb-run mono. The tests that
+// reach the service host FenteLix (or RefusingService) at the endpoint of tests/App.config; HOME
+// points at a temporary folder (the service's settings and lease table). A scripted file-share
+// listener answers GET_HOST_INFO on 127.0.0.4.
+public class ClientListTests : IDisposable
+{
+	const string Url = "http://127.0.0.1:8739/IxledorWCF", Mac = "02-00-00-00-00-07", Peer = "127.0.0.4";
+	static readonly string Home = Path.Combine(Path.GetTempPath(), "ixledor-list-" + Guid.NewGuid().ToString("N"));
+	static HttpListener peer;
+	ServiceHost host;
+
+	static ClientListTests()
+	{
+		Environment.SetEnvironmentVariable("HOME", Home);
+		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Home, ".config"));
+	}
+
+	public void Dispose()
+	{
+		if (host != null) host.Close();
+		F.DualServer.Stop();
+	}
+
+	// FenteLix with one saved client (MAC Mac, host "alpha", both rights).
+	F.IxledorNOWClientData Service()
+	{
+		F.IxledorNOWClientData saved = new F.IxledorNOWClientData { MacString = Mac, hostname = "alpha", IP = Peer };
+		saved.accessRights.Internet = saved.accessRights.Local = true;
+		F.ClientRegistry.InitMobileSharingData(new List<F.IxledorNOWClientData> { saved });
+		host = F.Program.Host(Url);
+		return saved;
+	}
+
+	static void Pump(Func<bool> done)
+	{
+		DateTime end = DateTime.Now.AddSeconds(10);
+		while (!done() && DateTime.Now < end)
+		{
+			Application.DoEvents();
+			Thread.Sleep(20);
+		}
+	}
+
+	// Handles the next visible form with that title or type name, also inside a modal loop.
+	static void Answer(string name, Action<Form> act)
+	{
+		System.Windows.Forms.Timer t = new System.Windows.Forms.Timer { Interval = 50 };
+		t.Tick += delegate
+		{
+			foreach (Form f in new List<Form>(EnumerateForms()))
+				if (f.Visible && (f.Text == name || f.GetType().Name == name)) { t.Stop(); act(f); return; }
+		};
+		t.Start();
+	}
+
+	static IEnumerable<Form> EnumerateForms() { foreach (Form f in Application.OpenForms) yield return f; }
+
+	static void Click(object item, string menuItem) { ((ToolStripItem)Get(item, menuItem)).PerformClick(); }
 	static IxledorNOWClientData Client(string host, string ip, ClientState state)
 	{
 		return new IxledorNOWClientData { hostname = host, IP = ip, vendor = "Acme", MacString = "AA-BB-CC-DD-EE-FF", state = state,
@@ -73,9 +142,10 @@ public class ClientListTests
 		DeviceListItem item = new DeviceListItem(held);
 		IxledorNOWClientData fresh = Client("alpha", null, ClientState.Disconnected);
 		fresh.accessRights.Internet = false;
+		Assert.False(((Control)Get(item, "actionButtonOne")).Visible);
 		item.UpdateFromClient(fresh);
 		Assert.Same(fresh.accessRights, held.accessRights);
-		Assert.False(((Control)Get(item, "actionButtonOne")).Visible == false && false);
+		Assert.Same(ThemeProvider.GetTheme().AccessInternetDisabled, ((PictureBox)Get(item, "actionButtonOne")).Image);
 	}
 
 	[Fact]
@@ -155,20 +225,142 @@ public class ClientListTests
 	}
 
 	[Fact]
-	public void ToggleButtonOpensAndClosesTheTilesUnlessAnActionRuns()
+	public void ToggleButtonAndRowClickOpenAndCloseTheTilesUnlessAnActionRuns()
 	{
 		DeviceListItem item = new DeviceListItem(Client("a", null, ClientState.Connected));
 		ClientNode node = new ClientNode(item);
-		Control toggle = (Control)Get(item, "toggleButton");
-		Assert.False(item.GetItemPanel().Visible);
-		Call(toggle, "OnClick", EventArgs.Empty);
-		Assert.True(item.GetItemPanel().Visible);
-		Assert.Equal(item.Height + item.GetItemPanel().Height, node.Height);
-		item.SetFlag(true);
-		Call(toggle, "OnClick", EventArgs.Empty);
-		Assert.True(item.GetItemPanel().Visible);
-		item.SetFlag(false);
-		Call(toggle, "OnClick", EventArgs.Empty);
-		Assert.False(item.GetItemPanel().Visible);
+		using (Form f = new Form())
+		{
+			f.Controls.Add(node);
+			f.Show();
+			Control toggle = (Control)Get(item, "toggleButton");
+			Assert.True(((Control)Get(item, "textButton")).Visible);
+			Assert.False(item.GetItemPanel().Visible);
+			Call(toggle, "OnClick", EventArgs.Empty);
+			Assert.True(item.GetItemPanel().Visible);
+			Assert.Equal(item.Height + item.GetItemPanel().Height, node.Height);
+			item.SetFlag(true);
+			Call(toggle, "OnClick", EventArgs.Empty);
+			Call(Get(item, "titleLabel"), "OnClick", EventArgs.Empty);
+			Assert.True(item.GetItemPanel().Visible);
+			item.SetFlag(false);
+			Call(Get(item, "titleLabel"), "OnClick", EventArgs.Empty);
+			Assert.False(item.GetItemPanel().Visible);
+
+			// A client that disconnects loses its toggle, badge and tiles.
+			Call(toggle, "OnClick", EventArgs.Empty);
+			item.UpdateFromClient(Client("a", null, ClientState.Disconnected));
+			Assert.False(item.GetItemPanel().Visible);
+			Assert.False(((Control)Get(item, "textButton")).Visible);
+			Call(Get(item, "titleLabel"), "OnClick", EventArgs.Empty);
+			Assert.False(item.GetItemPanel().Visible);
+		}
+	}
+
+	[Fact]
+	public void RenameCutsLongNamesAndSavesThemInTheService()
+	{
+		Service();
+		IxledorNOWClientData c = Client("alpha", null, ClientState.Disconnected);
+		c.MacString = Mac;
+		DeviceListItem item = new DeviceListItem(c);
+		Answer("NameDialog", f => { ((TextBox)f.Controls[0]).Text = "A very long name for a phone"; f.DialogResult = DialogResult.OK; });
+		Click(item, "forceNameChangeToolStripMenuItem");
+		string cut = "A very long name for" + "-892089271";
+		Assert.Equal(cut, Title(item));
+		F.ClientRegistry.InitMobileSharingData(new List<F.IxledorNOWClientData>());
+		F.SaveFile.OpenSettings();
+		Assert.Equal(cut, F.ClientRegistry.Select(Mac)[0].displayName);
+
+		Answer("NameDialog", f => { ((TextBox)f.Controls[0]).Text = "Phone"; f.DialogResult = DialogResult.Cancel; });
+		Click(item, "forceNameChangeToolStripMenuItem");
+		Assert.Equal(cut, Title(item));
+	}
+
+	[Fact]
+	public void AccessTogglesChangeTheRightsInTheService()
+	{
+		F.IxledorNOWClientData saved = Service();
+		IxledorNOWClientData c = Client("alpha", Peer, ClientState.Disconnected);
+		c.MacString = Mac;
+		DeviceListItem item = new DeviceListItem(c);
+		PictureBox internet = (PictureBox)Get(item, "actionButtonOne");
+		Call(internet, "OnDoubleClick", EventArgs.Empty);
+		Assert.False(c.accessRights.Internet);
+		Assert.False(saved.accessRights.Internet);
+		Assert.Same(ThemeProvider.GetTheme().AccessInternetDisabled, internet.Image);
+		Click(item, "allowDataExchangeToolStripMenuItem");
+		Assert.False(c.accessRights.Local);
+		Assert.False(saved.accessRights.Local);
+		Assert.False(((Control)Get(item, "toggleButton")).Enabled);
+	}
+
+	[Fact]
+	public void RefusedAccessChangesKeepTheRightsAndShowTheError()
+	{
+		host = new ServiceHost(typeof(RefusingService));
+		host.AddServiceEndpoint(typeof(F.IxledorWCF), new BasicHttpBinding(), Url);
+		host.Open();
+		using (new AppSession())
+		{
+			DeviceListItem item = new DeviceListItem(Client("alpha", null, ClientState.Disconnected));
+			int shown = 0;
+			Answer("-892091647", f => { shown++; f.Close(); });
+			Call(Get(item, "actionButtonOne"), "OnDoubleClick", EventArgs.Empty);
+			Answer("-892091647", f => { shown++; f.Close(); });
+			Click(item, "allowDataExchangeToolStripMenuItem");
+			IxledorNOWClientData c = (IxledorNOWClientData)item.Tag;
+			Assert.True(c.accessRights.Internet && c.accessRights.Local);
+			Assert.Equal(2, shown);
+			Assert.Same(ThemeProvider.GetTheme().AccessLocalEnabled, ((PictureBox)Get(item, "actionButtonTwo")).Image);
+		}
+	}
+
+	// Answers GET_HOST_INFO on the peer address like a client's file-share listener.
+	static void StartPeer()
+	{
+		if (peer != null) return;
+		peer = new HttpListener();
+		peer.Prefixes.Add("http://" + Peer + ":" + NetworkConstants.RemotePluginListenerPort + "/");
+		peer.Start();
+		Thread t = new Thread(() =>
+		{
+			while (true)
+			{
+				HttpListenerContext ctx = peer.GetContext();
+				byte[] data = Encoding.UTF8.GetBytes("RESPONSE=OK\nNAME=peerhost\nFT_VERSION=1\n");
+				ctx.Response.OutputStream.Write(data, 0, data.Length);
+				ctx.Response.Close();
+			}
+		});
+		t.IsBackground = true;
+		t.Start();
+	}
+
+	[Fact]
+	public void ConnectingAClientWhoseListenerAnswersAddsItsFileShare()
+	{
+		StartPeer();
+		Service();
+		File.WriteAllText(Ixledor.Library.Directories.Cache + "leases.txt", Mac + " " + Peer + " alpha\n");
+		F.DualServer.Start();
+		IxledorNOWClientData c = Client("alpha", Peer, ClientState.Disconnected);
+		c.MacString = Mac;
+		DeviceListItem item = new DeviceListItem(c);
+		new ClientNode(item);
+		Assert.Equal(0, item.GetItemCount());
+		Click(item, "connectMenuItem");
+		Pump(() => item.GetItemCount() == 1 && !item.GetFlag());
+		Assert.True(item.IsFileShareActive());
+		Assert.Equal("peerhost", ((Label)Get(item.GetItemPanel().Controls[0], "textLabel")).Text);
+
+		// A client shown connected is asked at once; one whose listener does not answer gets none.
+		DeviceListItem shown = new DeviceListItem(Client("beta", Peer, ClientState.Connected));
+		DeviceListItem silent = new DeviceListItem(Client("gamma", "127.0.0.9", ClientState.Connected));
+		new ClientNode(shown);
+		new ClientNode(silent);
+		Pump(() => shown.GetItemCount() == 1 && !silent.GetFlag());
+		Assert.True(shown.IsFileShareActive());
+		Assert.Equal(0, silent.GetItemCount());
 	}
 }

@@ -1,18 +1,22 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
+using Ixledor.ServiceComms.IxledorNOWServiceClient;
 using Ixledor.ui;
 using Ixledor.ui.FileTransfer;
+using Scannify;
 using Xunit;
 
 // File transfer between peers: the listener runs on 127.0.0.1 (the default setting) and is both
 // sender and recipient; a scripted peer on 127.0.0.3 answers with a given text. Run under
 // xvfb-run mono (AddOutgoingFile/AddIncomingFile post to the main window, which nothing pumps
-// here, so no dialog opens).
+// here, so no offer dialog opens). HOME points at a temporary folder.
 public class FileTransferTests
 {
     const string Me = "127.0.0.1";
@@ -21,6 +25,13 @@ public class FileTransferTests
     static AppSession window;
     static string reply;
     static string asked;
+
+    static FileTransferTests()
+    {
+        string home = Path.Combine(Path.GetTempPath(), "ixledor-ft-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("HOME", home);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+    }
 
     public FileTransferTests()
     {
@@ -37,7 +48,6 @@ public class FileTransferTests
             ui.Join();
             if (reply != null) return;
             reply = "";
-            log4net.Config.BasicConfigurator.Configure(); if (Environment.GetEnvironmentVariable("CL") != null) ServicePointManager.DefaultConnectionLimit = 50;
             FileTransfer.StartListener();
             HttpListener peer = new HttpListener();
             peer.Prefixes.Add("http://" + Peer + ":" + NetworkConstants.RemotePluginListenerPort + "/");
@@ -82,6 +92,65 @@ public class FileTransferTests
     {
         for (int i = 0; i < 100 && !done(); i++) Thread.Sleep(50);
         return done();
+    }
+
+    // Waits on the test thread, running what workers Invoke on the items made here.
+    static bool Pump(Func<bool> done, int ms = 10000)
+    {
+        DateTime end = DateTime.Now.AddMilliseconds(ms);
+        while (!done() && DateTime.Now < end)
+        {
+            Application.DoEvents();
+            Thread.Sleep(20);
+        }
+        return done();
+    }
+
+    // The device on this machine's listener, with its file share found.
+    static DeviceListItem Device()
+    {
+        DeviceListItem item = new DeviceListItem(new IxledorNOWClientData
+        {
+            hostname = "peer", IP = Me, MacString = "02-00-00-00-00-31", state = ClientState.Connected,
+            accessRights = new ClientAccessRights { Internet = true, Local = true }
+        });
+        IntPtr handle = item.Handle;
+        item.AddService(new ServiceIxledorFileShare(Me, "peer"));
+        SynchronizationContext.SetSynchronizationContext(null);
+        return item;
+    }
+
+    static string[] Files(int count)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        string[] files = new string[count];
+        for (int i = 0; i < count; i++)
+        {
+            files[i] = Path.Combine(dir, "item" + i + ".txt");
+            File.WriteAllText(files[i], "content " + i);
+        }
+        return files;
+    }
+
+    static FT_TransferInformation Outgoing(Predicate<FT_TransferInformation> match)
+    {
+        return FileTransfer.outgoingTransfers().Find(match);
+    }
+
+    static FileTransferDialog OfferDialog(FT_TransferInformation ft)
+    {
+        foreach (Form f in Application.OpenForms)
+        {
+            FileTransferDialog d = f as FileTransferDialog;
+            if (d != null && d.Visible && d.getTI().TransferId == ft.TransferId) return d;
+        }
+        return null;
+    }
+
+    static object Field(object o, string name)
+    {
+        return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
     }
 
     static FT_TransferInformation Offer(string content, string shortName)
@@ -246,7 +315,7 @@ public class FileTransferTests
         FileTransfer.DeclineTransfer(IncomingById(sent.TransferId));
 
         Assert.Null(IncomingById(sent.TransferId));
-        Assert.Equal(FT_Status.REJECTED, sent.Status);
+        Assert.True(WaitFor(() => sent.Status == FT_Status.REJECTED), "status " + sent.Status);
         Assert.Contains(sent, FileTransfer.outgoingTransfers());
     }
 
@@ -276,5 +345,83 @@ public class FileTransferTests
         Assert.NotNull(IncomingById(pending.TransferId));
         Assert.True(WaitFor(() => IncomingById(done.TransferId) == null));
         FileTransfer.CancelTransfer(pending);
+    }
+
+    [Fact]
+    public void UpToFiveItemsAreOfferedEachAndMoreAsOneZip()
+    {
+        DeviceListItem item = Device();
+        string[] files = Files(6);
+
+        item.SendFilesAsync(new[] { files[0], files[1], files[2], files[3], files[4] });
+        Assert.True(Pump(() => Array.TrueForAll(files, f => f == files[5] || Outgoing(o => o.FileName == f) != null)));
+        FT_TransferInformation first = Outgoing(o => o.FileName == files[0]);
+        Assert.Equal(9UL, first.FileSize);
+        Assert.Equal(Me, first.RecipientIP);
+        Assert.True(WaitFor(() => IncomingById(first.TransferId) != null));
+
+        item.SendFilesAsync(files);
+        Assert.True(Pump(() => Outgoing(o => o.FileShortName.EndsWith(".zip")) != null));
+        FT_TransferInformation zip = Outgoing(o => o.FileShortName.EndsWith(".zip"));
+        Assert.Null(Outgoing(o => o.FileName == files[5]));
+        Assert.True(WaitFor(() => IncomingById(zip.TransferId) != null));
+        string target = Path.GetTempFileName();
+        TransferManagerDialog.Download(IncomingById(zip.TransferId), target);
+        Assert.True(WaitFor(() => IncomingById(zip.TransferId).Status == FT_Status.COMPLETE));
+        string archive = Encoding.ASCII.GetString(File.ReadAllBytes(target));
+        Assert.StartsWith("PK", archive);
+        foreach (string f in files) Assert.Contains(Path.GetFileName(f), archive);
+    }
+
+    [Fact]
+    public void DropWithoutTheEditionShowsTheNoticeAndSendsNothing()
+    {
+        Assert.False(LicenseManager.GetInstance().IsEditionAllowed(10));
+        DeviceListItem item = Device();
+        string[] files = Files(1);
+        string noticed = null;
+        System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 50 };
+        closer.Tick += delegate
+        {
+            foreach (Form f in Application.OpenForms)
+            {
+                if (f is NoticeDialog && f.Visible) { noticed = f.Text; closer.Stop(); f.Close(); return; }
+            }
+        };
+        closer.Start();
+
+        typeof(DeviceListItem).GetMethod("sendCOMDropFile", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(item, new object[] { item, new DragEventArgs(new DataObject(DataFormats.FileDrop, files), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
+
+        Assert.Equal("Compatibility Mode is not Enabled.", noticed);
+        Pump(() => false, 1000);
+        Assert.Null(Outgoing(o => o.FileName == files[0]));
+    }
+
+    [Fact]
+    public void OfferOpensItsDialogWhereSaveDownloadsToTheDesktopAndDeclineRefuses()
+    {
+        // The main window on this thread, so the offers' callbacks run while it pumps.
+        IntPtr handle = new AppSession().Handle;
+        SynchronizationContext.SetSynchronizationContext(null);
+        string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+        Directory.CreateDirectory(desktop);
+        FT_TransferInformation kept = Offer("saved on the desktop", "desk.txt");
+        FT_TransferInformation refused = Offer("not wanted", "no.txt");
+
+        FileTransferDialog keptDialog = null, refusedDialog = null;
+        Assert.True(Pump(() => (keptDialog = OfferDialog(kept)) != null && (refusedDialog = OfferDialog(refused)) != null));
+        Assert.Contains("no.txt", ((Label)Field(refusedDialog, "filename")).Text);
+        ((Button)Field(keptDialog, "save")).PerformClick();
+        ((Button)Field(refusedDialog, "decline")).PerformClick();
+
+        Assert.True(Pump(() => IncomingById(kept.TransferId).Status == FT_Status.COMPLETE && refused.Status == FT_Status.REJECTED));
+        Assert.Equal("saved on the desktop", File.ReadAllText(Path.Combine(desktop, "desk.txt")));
+        Assert.True(Pump(() => IncomingById(refused.TransferId) == null));
+        Assert.False(keptDialog.Visible || refusedDialog.Visible);
+        Form manager = null;
+        foreach (Form f in Application.OpenForms) if (f.Text.EndsWith(" File Transfers")) manager = f;
+        ListView rows = (ListView)manager.Controls[0];
+        Assert.Contains(rows.Items.Cast<ListViewItem>(), r => r.Text == "desk.txt" && r.SubItems[3].Text == "Receiving" && r.SubItems[4].Text == "COMPLETE");
     }
 }

@@ -30,11 +30,13 @@ internal sealed class ClientNode : Control, IComparable
         item.SizeChanged += new EventHandler(OnPartResized);
         servicePanel.SizeChanged += new EventHandler(OnPartResized);
         servicePanel.VisibleChanged += new EventHandler(OnPartResized);
-        // Raised on every refresh of a client whose services may be used, i.e. when it is shown
-        // and whenever the service reports a change.
+        // One of the two is raised on every refresh of the client: when it is shown and whenever
+        // the service reports a change.
         item.AddEnabledChanged(new EventHandler(OnServicesEnabled));
+        item.AddDisabledChanged(new EventHandler(OnServicesDisabled));
+        item.AddStateChangedHandler(new EventHandler(OnRowClicked));
         OnPartResized(this, EventArgs.Empty);
-        ScanServices((IxledorNOWClientData)item.Tag);
+        OnServicesEnabled(this, EventArgs.Empty);
     }
 
     public DeviceListItem GetItem()
@@ -60,16 +62,47 @@ internal sealed class ClientNode : Control, IComparable
 
     private void OnServicesEnabled(object sender, EventArgs e)
     {
-        ScanServices((IxledorNOWClientData)item.Tag);
+        OnServicesDisabled(sender, e);
+        ScanServices((IxledorNOWClientData)item.Tag, false);
     }
 
     /// <summary>
-    /// A connected or networked client with an address is asked whether its file-share listener
-    /// answers; a scan already running (the item's flag) is not repeated.
+    /// Like the toggle button, the badge and the tiles are shown only for connected and networked
+    /// clients.
     /// </summary>
-    private void ScanServices(IxledorNOWClientData data)
+    private void OnServicesDisabled(object sender, EventArgs e)
     {
-        if ((data.state == ClientState.Connected || data.state == ClientState.Networked) &&
+        item.SetBadgeVisible(Reachable());
+        if (!Reachable())
+        {
+            servicePanel.Visible = false;
+        }
+    }
+
+    private bool Reachable()
+    {
+        ClientState state = ((IxledorNOWClientData)item.Tag).state;
+        return state == ClientState.Connected || state == ClientState.Networked;
+    }
+
+    /// <summary>
+    /// A click on the row does what the toggle button does.
+    /// </summary>
+    private void OnRowClicked(object sender, EventArgs e)
+    {
+        if (Reachable() && !item.GetFlag())
+        {
+            exchange.handleApplicationMenuClicked((IxledorNOWClientData)item.Tag);
+        }
+    }
+
+    /// <summary>
+    /// A client with an address that is (or was just) connected is asked whether its file-share
+    /// listener answers; a scan already running (the item's flag) is not repeated.
+    /// </summary>
+    private void ScanServices(IxledorNOWClientData data, bool connected)
+    {
+        if ((connected || Reachable()) &&
             !string.IsNullOrEmpty(data.IP) && !item.GetFlag())
         {
             FileShareScanner.Scan(item, data.IP);
@@ -95,13 +128,13 @@ internal sealed class ClientNode : Control, IComparable
             node.servicePanel.Visible = open;
             if (open)
             {
-                node.ScanServices(data);
+                node.ScanServices(data, false);
             }
         }
 
         public void handleClientConnected(IxledorNOWClientData data)
         {
-            node.ScanServices(data);
+            node.ScanServices(data, true);
         }
     }
 }

@@ -160,7 +160,7 @@ namespace Ixledor.ui
                 }
 
                 String PathnameToSaveFile = Environment.GetFolderPath(Environment.SpecialFolder.Desktop) +
-                                            @"\" +
+                                            System.IO.Path.DirectorySeparatorChar +
                                             shortName;
 
                 // Answering No to overwrite switches to Save As instead of cancelling.

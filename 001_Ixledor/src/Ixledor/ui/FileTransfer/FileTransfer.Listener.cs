@@ -78,16 +78,21 @@ namespace Ixledor.ui.FileTransfer
                     ft.FileShortName = request.QueryString["filename"];
                     ft.SenderIP = request.RemoteEndPoint.Address.ToString();
                     ft.RecipientIP = request.LocalEndPoint.Address.ToString();
-                    // The sender waits 500 ms for this answer, so its host name is asked after.
-                    Reply(response, "OK");
+                    // The peer waits only 500 ms (and a request that times out keeps one of its
+                    // two connections here under Mono), so it is answered before the work.
+                    Reply(response, "");
                     response.Close();
                     if (LookupHostname(ft.SenderIP) == null) GetHostInformation(ft.SenderIP);
                     AddIncomingFile(ft);
                 }
                 else if (path == "/cancel")
                 {
-                    Cancelled(new Guid(id));
-                    Reply(response, "OK");
+                    Guid transfer = new Guid(id);
+                    // Answered first as above, and because a caller in this process may hold a
+                    // store that Cancelled waits for (ClearAllTransfers, ClearFinishedTransfers).
+                    Reply(response, "");
+                    response.Close();
+                    Cancelled(transfer);
                 }
                 else if (path == "/download")
                 {
