@@ -155,6 +155,14 @@ namespace LorriMex.Utilities.UI.Controls
 			ScrollTabs(0);
 		}
 
+		// Hidden pages keep the page area too, so their contents lay out before they are shown.
+		protected override void OnLayout(LayoutEventArgs e)
+		{
+			base.OnLayout(e);
+			foreach (Control c in Controls)
+				c.Bounds = DisplayRectangle;
+		}
+
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			base.OnMouseDown(e);
