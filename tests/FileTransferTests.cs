@@ -17,7 +17,7 @@ using Xunit;
 // sender and recipient; a scripted peer on 127.0.0.3 answers with a given text. Run under
 // xvfb-run mono (AddOutgoingFile/AddIncomingFile post to the main window, which nothing pumps
 // here, so no offer dialog opens). HOME points at a temporary folder.
-public class FileTransferTests
+public class FileTransferTests : IDisposable
 {
     const string Me = "127.0.0.1";
     const string Peer = "127.0.0.3";
@@ -25,6 +25,8 @@ public class FileTransferTests
     static AppSession window;
     static string reply;
     static string asked;
+    // This test's files, removed after it.
+    static string work;
 
     static FileTransferTests()
     {
@@ -35,6 +37,8 @@ public class FileTransferTests
 
     public FileTransferTests()
     {
+        work = Path.Combine(Path.GetTempPath(), "ixledor-ft-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(work);
         // The product calls the peers from worker threads; a test thread may carry the WinForms
         // context, on which WebRequest's Begin/EndGetResponse waits out its 2 s.
         SynchronizationContext.SetSynchronizationContext(null);
@@ -66,6 +70,16 @@ public class FileTransferTests
             t.IsBackground = true;
             t.Start();
         }
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(work, true);
+    }
+
+    static string Temp()
+    {
+        return Path.Combine(work, Guid.NewGuid().ToString("N"));
     }
 
     static Dictionary<Guid, FT_TransferInformation> TransferList(string ip)
@@ -122,7 +136,7 @@ public class FileTransferTests
 
     static string[] Files(int count)
     {
-        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        string dir = Temp();
         Directory.CreateDirectory(dir);
         string[] files = new string[count];
         for (int i = 0; i < count; i++)
@@ -155,7 +169,7 @@ public class FileTransferTests
 
     static FT_TransferInformation Offer(string content, string shortName)
     {
-        string file = Path.GetTempFileName();
+        string file = Temp();
         File.WriteAllText(file, content);
         FT_TransferInformation ft = new FT_TransferInformation
         {
@@ -290,7 +304,7 @@ public class FileTransferTests
         Assert.Equal(Dns.GetHostName(), FileTransfer.LookupHostname(Me));
         Assert.Equal("my notes.txt", TransferList(Me)[sent.TransferId].FileShortName);
 
-        string target = Path.GetTempFileName();
+        string target = Temp();
         TransferManagerDialog.Download(offer, target);
         Assert.True(WaitFor(() => offer.Status == FT_Status.COMPLETE), "status " + offer.Status);
         Assert.Equal(content, File.ReadAllText(target));
@@ -303,7 +317,7 @@ public class FileTransferTests
     public void DownloadOfATransferTheSenderDoesNotHaveFails()
     {
         FT_TransferInformation ghost = new FT_TransferInformation { SenderIP = Me, FileShortName = "x", FileSize = 3 };
-        TransferManagerDialog.Download(ghost, Path.GetTempFileName());
+        TransferManagerDialog.Download(ghost, Temp());
         Assert.True(WaitFor(() => ghost.Status == FT_Status.FAILURE), "status " + ghost.Status);
     }
 
@@ -365,12 +379,15 @@ public class FileTransferTests
         FT_TransferInformation zip = Outgoing(o => o.FileShortName.EndsWith(".zip"));
         Assert.Null(Outgoing(o => o.FileName == files[5]));
         Assert.True(WaitFor(() => IncomingById(zip.TransferId) != null));
-        string target = Path.GetTempFileName();
+        string target = Temp();
         TransferManagerDialog.Download(IncomingById(zip.TransferId), target);
         Assert.True(WaitFor(() => IncomingById(zip.TransferId).Status == FT_Status.COMPLETE));
         string archive = Encoding.ASCII.GetString(File.ReadAllBytes(target));
         Assert.StartsWith("PK", archive);
         foreach (string f in files) Assert.Contains(Path.GetFileName(f), archive);
+        // The sender keeps its archive in a folder of its own under the temp folder.
+        File.Delete(zip.FileName);
+        Directory.Delete(zip.FileName.Substring(0, zip.FileName.LastIndexOf('\\')));
     }
 
     [Fact]
@@ -404,24 +421,35 @@ public class FileTransferTests
         // The main window on this thread, so the offers' callbacks run while it pumps.
         IntPtr handle = new AppSession().Handle;
         SynchronizationContext.SetSynchronizationContext(null);
+        // Save writes to the Desktop of the HOME the process started with: a unique file, removed after.
         string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+        bool made = !Directory.Exists(desktop);
+        string name = "ixledor-" + Guid.NewGuid().ToString("N") + ".txt";
         Directory.CreateDirectory(desktop);
-        FT_TransferInformation kept = Offer("saved on the desktop", "desk.txt");
-        FT_TransferInformation refused = Offer("not wanted", "no.txt");
+        try
+        {
+            FT_TransferInformation kept = Offer("saved on the desktop", name);
+            FT_TransferInformation refused = Offer("not wanted", "no.txt");
 
-        FileTransferDialog keptDialog = null, refusedDialog = null;
-        Assert.True(Pump(() => (keptDialog = OfferDialog(kept)) != null && (refusedDialog = OfferDialog(refused)) != null));
-        Assert.Contains("no.txt", ((Label)Field(refusedDialog, "filename")).Text);
-        ((Button)Field(keptDialog, "save")).PerformClick();
-        ((Button)Field(refusedDialog, "decline")).PerformClick();
+            FileTransferDialog keptDialog = null, refusedDialog = null;
+            Assert.True(Pump(() => (keptDialog = OfferDialog(kept)) != null && (refusedDialog = OfferDialog(refused)) != null));
+            Assert.Contains("no.txt", ((Label)Field(refusedDialog, "filename")).Text);
+            ((Button)Field(keptDialog, "save")).PerformClick();
+            ((Button)Field(refusedDialog, "decline")).PerformClick();
 
-        Assert.True(Pump(() => IncomingById(kept.TransferId).Status == FT_Status.COMPLETE && refused.Status == FT_Status.REJECTED));
-        Assert.Equal("saved on the desktop", File.ReadAllText(Path.Combine(desktop, "desk.txt")));
-        Assert.True(Pump(() => IncomingById(refused.TransferId) == null));
-        Assert.False(keptDialog.Visible || refusedDialog.Visible);
-        Form manager = null;
-        foreach (Form f in Application.OpenForms) if (f.Text.EndsWith(" File Transfers")) manager = f;
-        ListView rows = (ListView)manager.Controls[0];
-        Assert.Contains(rows.Items.Cast<ListViewItem>(), r => r.Text == "desk.txt" && r.SubItems[3].Text == "Receiving" && r.SubItems[4].Text == "COMPLETE");
+            Assert.True(Pump(() => IncomingById(kept.TransferId).Status == FT_Status.COMPLETE && refused.Status == FT_Status.REJECTED));
+            Assert.Equal("saved on the desktop", File.ReadAllText(Path.Combine(desktop, name)));
+            Assert.True(Pump(() => IncomingById(refused.TransferId) == null));
+            Assert.False(keptDialog.Visible || refusedDialog.Visible);
+            Form manager = null;
+            foreach (Form f in Application.OpenForms) if (f.Text.EndsWith(" File Transfers")) manager = f;
+            ListView rows = (ListView)manager.Controls[0];
+            Assert.Contains(rows.Items.Cast<ListViewItem>(), r => r.Text == name && r.SubItems[3].Text == "Receiving" && r.SubItems[4].Text == "COMPLETE");
+        }
+        finally
+        {
+            File.Delete(Path.Combine(desktop, name));
+            if (made) Directory.Delete(desktop);
+        }
     }
 }

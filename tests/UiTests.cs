@@ -124,10 +124,23 @@ public class UiTests : IDisposable
 	{
 		ScriptedService.State = new F.IxledorState { data = settings, interfaceList = interfaces };
 		ScriptedService.Status = F.SharingStatus.Disabled;
-		host = new ServiceHost(typeof(ScriptedService));
-		host.AddServiceEndpoint(typeof(F.IxledorWCF), new BasicHttpBinding(), Url);
-		host.Open();
+		host = Open(() =>
+		{
+			ServiceHost scripted = new ServiceHost(typeof(ScriptedService));
+			scripted.AddServiceEndpoint(typeof(F.IxledorWCF), new BasicHttpBinding(), Url);
+			scripted.Open();
+			return scripted;
+		});
 		return Show();
+	}
+
+	// Opened without this thread's WinForms context, so calls made on this thread are answered.
+	static ServiceHost Open(Func<ServiceHost> open)
+	{
+		SynchronizationContext context = SynchronizationContext.Current;
+		SynchronizationContext.SetSynchronizationContext(null);
+		try { return open(); }
+		finally { SynchronizationContext.SetSynchronizationContext(context); }
 	}
 
 	HotspotSettingsPanel Show()
@@ -173,7 +186,7 @@ public class UiTests : IDisposable
 			new F.IxledorNOWClientData { MacString = "02-00-00-00-00-02", hostname = "laptop", IP = "127.0.0.6" }
 		});
 		F.IxledorNOWService.GetSettings().ssid = "fentelix";
-		host = F.Program.Host(Url);
+		host = Open(() => F.Program.Host(Url));
 		HotspotSettingsPanel panel = Show();
 		SC.IxledorState state = ClientManager.GetInstance().LastStatus;
 		Assert.NotEmpty(state.interfaceList);

@@ -26,6 +26,7 @@ internal static class StatusReporter
         }
         form.Controls.Add(box);
         form.Controls.Add(buttons);
+        form.Shown += delegate { box.Select(0, 0); };
         form.Show();
     }
 }
