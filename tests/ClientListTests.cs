@@ -50,7 +50,7 @@ public class ClientListTests : IDisposable
 		F.IxledorNOWClientData saved = new F.IxledorNOWClientData { MacString = Mac, hostname = "alpha", IP = Peer };
 		saved.accessRights.Internet = saved.accessRights.Local = true;
 		F.ClientRegistry.InitMobileSharingData(new List<F.IxledorNOWClientData> { saved });
-		host = F.Program.Host(Url);
+		host = UiTests.Open(() => F.Program.Host(Url));
 		return saved;
 	}
 

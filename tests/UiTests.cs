@@ -135,7 +135,7 @@ public class UiTests : IDisposable
 	}
 
 	// Opened without this thread's WinForms context, so calls made on this thread are answered.
-	static ServiceHost Open(Func<ServiceHost> open)
+	internal static ServiceHost Open(Func<ServiceHost> open)
 	{
 		SynchronizationContext context = SynchronizationContext.Current;
 		SynchronizationContext.SetSynchronizationContext(null);
