@@ -1186,7 +1186,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
                         directory.context = transfer;
                         // The archive is named after the last path segment. A path ending in a
                         // backslash gives an empty segment, so the name is just ".zip".
-                        string[] pathElements = path.Split('\\');
+                        string[] pathElements = path.Split('\\', '/');
                         directory.name = pathElements[pathElements.Length - 1];
                         String zipName = directory.name + ".zip";
                         String fileDir = Path.GetTempPath() + "\\" + System.Guid.NewGuid().ToString();
@@ -1221,7 +1221,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
                         FT_TransferInformation inf = new FT_TransferInformation();
                         inf.FileName = path;
 
-                        string[] pathElements = path.Split('\\');
+                        string[] pathElements = path.Split('\\', '/');
                         string fileName = pathElements[pathElements.Length - 1];
                         inf.FileShortName = fileName;
                         inf.FileSize = (ulong)new FileInfo(path).Length;

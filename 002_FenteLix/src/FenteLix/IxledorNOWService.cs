@@ -66,7 +66,7 @@ namespace FenteLix
     /// The hotspot service. One instance answers the calls one at a time; the state is static so
     /// SaveFile, the plugins and InterfaceDiscovery reach it.
     /// </summary>
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Single)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Single, UseSynchronizationContext = false)]
     public class IxledorNOWService : IxledorWCF
     {
         protected static readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof(IxledorNOWService));
