@@ -56,9 +56,10 @@ internal static partial class TelemetryReporter
 
     public static void SaveCurrentOptions()
     {
+        TelemetryOptions current = GetOptions();
         using (XmlWriter writer = XmlWriter.Create(OptionsPath, new XmlWriterSettings { Indent = true }))
         {
-            serializer.WriteObject(writer, GetOptions());
+            serializer.WriteObject(writer, current);
         }
     }
 }
