@@ -12,6 +12,9 @@ internal static class Program
     [STAThread]
     private static void Main()
     {
+        // Mono's web requests resume on the current synchronization context: without the WinForms one,
+        // a service call made on the window's thread does not wait on that same thread.
+        WindowsFormsSynchronizationContext.AutoInstall = false;
         Application.EnableVisualStyles();
         AppSession session = new AppSession();
         Ixledor.ui.FileTransfer.FileTransfer.StartListener();
