@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Reflection;
@@ -243,7 +244,9 @@ public class ClientListTests : IDisposable
 			Call(toggle, "OnClick", EventArgs.Empty);
 			Call(Get(item, "titleLabel"), "OnClick", EventArgs.Empty);
 			Assert.True(item.GetItemPanel().Visible);
+			Assert.Equal(Color.White, ((Control)Get(item, "titleLabel")).ForeColor);
 			item.SetFlag(false);
+			Assert.Equal(ThemeProvider.GetTheme().ColorFontDark, ((Control)Get(item, "titleLabel")).ForeColor);
 			Call(Get(item, "titleLabel"), "OnClick", EventArgs.Empty);
 			Assert.False(item.GetItemPanel().Visible);
 

@@ -124,9 +124,9 @@ internal partial class ClientStatusPanel : FlagControl {
         // so SetFlag may be called from any thread.
         this.Invoke(new UpdateDelegate(delegate() {
             Theme t = ThemeProvider.GetTheme();
-            // True applies the theme's dark and medium font colours, the same ones the constructor
-            // sets; false turns both labels white.
-            if (behindTheme) {
+            // A set flag (an action or scan in progress, the toggle showing its progress image) turns
+            // both labels white; a cleared one gives back the theme's colours the constructor sets.
+            if (!behindTheme) {
                 titleLabel.ForeColor = t.ColorFontDark;
                 subtitleLabel.ForeColor = t.ColorFontMedium;
             } else {
