@@ -33,7 +33,7 @@ public class ClientListTests : IDisposable
 	static HttpListener peer;
 	ServiceHost host;
 
-	static ClientListTests()
+	public ClientListTests()
 	{
 		Environment.SetEnvironmentVariable("HOME", Home);
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Home, ".config"));

@@ -28,15 +28,12 @@ public class FileTransferTests : IDisposable
     // This test's files, removed after it.
     static string work;
 
-    static FileTransferTests()
-    {
-        string home = Path.Combine(Path.GetTempPath(), "ixledor-ft-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("HOME", home);
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
-    }
+    static readonly string home = Path.Combine(Path.GetTempPath(), "ixledor-ft-" + Guid.NewGuid().ToString("N"));
 
     public FileTransferTests()
     {
+        Environment.SetEnvironmentVariable("HOME", home);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
         work = Path.Combine(Path.GetTempPath(), "ixledor-ft-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(work);
         // The product calls the peers from worker threads; a test thread may carry the WinForms
@@ -74,6 +71,8 @@ public class FileTransferTests : IDisposable
 
     public void Dispose()
     {
+        // No offer outlives its test: the checker would post its removal to a later test's window.
+        FileTransfer.ClearAllTransfers();
         Directory.Delete(work, true);
     }
 

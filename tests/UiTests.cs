@@ -40,7 +40,7 @@ public class UiTests : IDisposable
 	ServiceHost host;
 	AppSession window;
 
-	static UiTests()
+	public UiTests()
 	{
 		Environment.SetEnvironmentVariable("HOME", Home);
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Home, ".config"));
