@@ -35,6 +35,8 @@ public class ClientListTests : IDisposable
 
 	public ClientListTests()
 	{
+		// As Program.Main: no WinForms context, on which a service call made on this thread waits out its timeout.
+		WindowsFormsSynchronizationContext.AutoInstall = false;
 		Environment.SetEnvironmentVariable("HOME", Home);
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Home, ".config"));
 	}

@@ -32,6 +32,8 @@ public class FileTransferTests : IDisposable
 
     public FileTransferTests()
     {
+        // As Program.Main: no WinForms context, on which a service call made on this thread waits out its timeout.
+        WindowsFormsSynchronizationContext.AutoInstall = false;
         Environment.SetEnvironmentVariable("HOME", home);
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
         work = Path.Combine(Path.GetTempPath(), "ixledor-ft-" + Guid.NewGuid().ToString("N"));
@@ -443,7 +445,8 @@ public class FileTransferTests : IDisposable
             Form manager = null;
             foreach (Form f in Application.OpenForms) if (f.Text.EndsWith(" File Transfers")) manager = f;
             ListView rows = (ListView)manager.Controls[0];
-            Assert.Contains(rows.Items.Cast<ListViewItem>(), r => r.Text == name && r.SubItems[3].Text == "Receiving" && r.SubItems[4].Text == "COMPLETE");
+            // The list refreshes once a second.
+            Assert.True(Pump(() => rows.Items.Cast<ListViewItem>().Any(r => r.Text == name && r.SubItems[3].Text == "Receiving" && r.SubItems[4].Text == "COMPLETE")));
         }
         finally
         {

@@ -42,6 +42,8 @@ public class UiTests : IDisposable
 
 	public UiTests()
 	{
+		// As Program.Main: no WinForms context, on which a service call made on this thread waits out its timeout.
+		WindowsFormsSynchronizationContext.AutoInstall = false;
 		Environment.SetEnvironmentVariable("HOME", Home);
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Home, ".config"));
 	}
