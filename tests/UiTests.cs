@@ -342,6 +342,28 @@ public class UiTests : IDisposable
 	}
 
 	[Fact]
+	public void TheSavedAdapterStaysSelectedWhenThePanelRefreshes()
+	{
+		HotspotSettingsPanel panel = Window(Settings("home", "password1", NoSharing, Wpa2),
+			Adapter("ap0", F.InterfaceType.WIFI, false, Wpa2), Adapter("ap1", F.InterfaceType.WIFI, false, Wpa2));
+		ImagedComboBox adapters = Ctl<ImagedComboBox>(panel, "accessPointComboBox");
+		Assert.Equal(1, adapters.SelectedIndex);
+		Button action = Ctl<Button>(panel, "actionButton");
+		bool warn = TelemetryReporter.GetOptions().showNoSharingWarning;
+		TelemetryReporter.GetOptions().showNoSharingWarning = false;
+		action.PerformClick();
+		Pump(() => action.Text == Started);
+		TelemetryReporter.GetOptions().showNoSharingWarning = warn;
+		SC.IxledorState state = ClientManager.GetInstance().LastStatus;
+		panel.SetHotspotSettings(state.data);
+		panel.SetInterfaces(state.interfaceList);
+		Pump(() => false, 1500);
+		Assert.Equal(1, adapters.SelectedIndex);
+		Assert.Equal("ap1", ScriptedService.State.data.currentAPGuid);
+		Assert.Equal(HotspotState.Started, ClientManager.GetInstance().GetState());
+	}
+
+	[Fact]
 	public void InvalidInputIsNotSentToTheService()
 	{
 		HotspotSettingsPanel panel = Window(Settings("home", "short", NoSharing, Wpa2), Adapter("ap1", F.InterfaceType.WIFI, false, Wpa2));

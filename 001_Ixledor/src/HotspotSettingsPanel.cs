@@ -3401,12 +3401,12 @@ internal sealed class HotspotSettingsPanel : UserControl
                 InterfaceData iDataToCompare = (InterfaceData)cbi.Tag;
                 if (Comparators.CompareGuidStrings(iDataToCompare.Guid, hotspotSettings.currentAPGuid))
                 {
+                    selected = true;
                     if (accessPointComboBox.SelectedIndex == index)
                     {
                         break;
                     }
                     accessPointComboBox.SelectedIndex = index;
-                    selected = true;
                     break;
                 }
                 index++;
