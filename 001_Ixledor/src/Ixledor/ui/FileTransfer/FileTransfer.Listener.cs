@@ -21,16 +21,8 @@ namespace Ixledor.ui.FileTransfer
             String address = ConfigurationManager.AppSettings["FileTransferListenAddress"] ?? "127.0.0.1";
             _listener = new HttpListener();
             _listener.Prefixes.Add("http://" + address + ":" + NetworkConstants.RemotePluginListenerPort + "/");
-            try
-            {
-                _listener.Start();
-            }
-            catch (Exception e)
-            {
-                // The window still runs; only transfers from peers are unavailable.
-                log.Error("File transfer listener can't start on " + address + ":" + NetworkConstants.RemotePluginListenerPort, e);
-                return;
-            }
+            _listener.Start();
+            log.Info("File transfer listener on " + address + ":" + NetworkConstants.RemotePluginListenerPort);
 
             Thread listener = new Thread(Listen);
             listener.Name = "FT-Listener";
