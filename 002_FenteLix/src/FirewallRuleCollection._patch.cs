@@ -11,7 +11,7 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
     /// </summary>
     private static int TcpProtocol = 6;
     private static int UdpProtocol = 17;
-    private static int IcmpV6Protocol = 58;
+    private static int GreProtocol = 47;
 
     /// <summary>
     /// CreateRules returns null on Vista or later when any rule fails, and ReadOnlyCollection then
@@ -198,7 +198,7 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
                 item.Profiles = int.MaxValue;
                 // No application or ports are set, so this rule is limited only by protocol,
                 // direction and profile.
-                item.Protocol = IcmpV6Protocol;
+                item.Protocol = GreProtocol;
                 list.Add(item);
             }
         } catch (System.Exception rulesException)
@@ -245,7 +245,7 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
             item.Enabled = true;
             item.Grouping = str;
             item.Profiles = int.MaxValue;
-            item.Protocol = TcpProtocol;
+            item.Protocol = UdpProtocol;
             item.LocalPorts = "500";
             list.Add(item);
         } catch (System.Exception rulesException)
@@ -321,7 +321,7 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
                 item.Enabled = true;
                 item.Grouping = str;
                 item.Profiles = int.MaxValue;
-                item.Protocol = TcpProtocol;
+                item.Protocol = GreProtocol;
                 list.Add(item);
             }
         } catch (System.Exception rulesException)
@@ -344,7 +344,7 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
             item.Enabled = true;
             item.Grouping = str;
             item.Profiles = int.MaxValue;
-            item.Protocol = TcpProtocol;
+            item.Protocol = UdpProtocol;
             // Outbound counterpart of the inbound IPSec rule, matched on the remote port 500.
             item.RemotePorts = "500";
             list.Add(item);

@@ -215,9 +215,9 @@ internal sealed class InterfaceDiscovery
 							}
 							else
 							{
+								IntPtr linksBuffer = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(RAS_LINKS)));
 								try
 								{
-									IntPtr linksBuffer = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(RAS_LINKS)));
 									if (Ndisapi.GetRasLinks(driver, adapterList.m_nAdapterHandle[index], linksBuffer))
 									{
 										RAS_LINKS links = (RAS_LINKS)Marshal.PtrToStructure(linksBuffer, typeof(RAS_LINKS));
@@ -298,11 +298,14 @@ internal sealed class InterfaceDiscovery
 									{
 										logger.Error(Strings.Get(-370514648));
 									}
-									Marshal.FreeHGlobal(linksBuffer);
 								}
 								catch (Exception ex)
 								{
 									logger.Error(Strings.Get(-370514571), ex);
+								}
+								finally
+								{
+									Marshal.FreeHGlobal(linksBuffer);
 								}
 							}
 						}
@@ -769,6 +772,7 @@ internal sealed class InterfaceDiscovery
 				// not visited.
 				for (int index = 0; index < adapterList.m_nAdapterCount && dnsAddress == null; index++)
 				{
+					IntPtr linksBuffer = IntPtr.Zero;
 					try
 					{
 						string name = Ndisapi.ConvertAdapterName(adapterList.m_szAdapterNameList, index * AdapterNameSize, (uint)version.dwPlatformId, (uint)version.dwMajorVersion);
@@ -776,11 +780,10 @@ internal sealed class InterfaceDiscovery
 						if (adapterList.m_nAdapterMediumList[index] == MediumWan)
 						{
 							logger.Debug(Strings.Get(-370514378));
-							IntPtr linksBuffer = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(RAS_LINKS)));
-							Ndisapi.GetRasLinks(driver, adapterList.m_nAdapterHandle[index], linksBuffer);
-							RAS_LINKS links = (RAS_LINKS)Marshal.PtrToStructure(linksBuffer, typeof(RAS_LINKS));
+							linksBuffer = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(RAS_LINKS)));
+							RAS_LINKS links = Ndisapi.GetRasLinks(driver, adapterList.m_nAdapterHandle[index], linksBuffer) ? (RAS_LINKS)Marshal.PtrToStructure(linksBuffer, typeof(RAS_LINKS)) : default(RAS_LINKS);
 							logger.Debug(Strings.Get(-370514385) + links.nNumberOfLinks);
-							for (int link = 0; link < links.nNumberOfLinks && dnsAddress == null; link++)
+							for (int link = 0; link < links.nNumberOfLinks && link < MaxRasLinks && dnsAddress == null; link++)
 							{
 								string adapterMac = FormatAddress(Strings.Get(-370515318), adapterList.m_czCurrentAddress, index * MacLength, MacLength);
 								byte[] buffer = links.RasLinks[link].ProtocolBuffer;
@@ -803,12 +806,15 @@ internal sealed class InterfaceDiscovery
 									dnsAddress = FindDnsAddressForIp(ip);
 								}
 							}
-							Marshal.FreeHGlobal(linksBuffer);
 						}
 					}
 					catch (Exception ex)
 					{
 						logger.Error(Strings.Get(-370514200), ex);
+					}
+					finally
+					{
+						Marshal.FreeHGlobal(linksBuffer);
 					}
 				}
 			}

@@ -91,6 +91,7 @@ namespace FenteLix
                     log.Error("Cannot set static IP as no hotspot interface was found.");
                     EventLog.LogError(3472904196u);
                     EventLog.LogError("hotspot interface");
+                    return;
                 }
                 if (!Control.setInterfaceIp(hotspotId, null))
                 {

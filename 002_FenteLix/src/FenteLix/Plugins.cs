@@ -116,7 +116,8 @@ namespace FenteLix
 
         public void ClosePlugins()
         {
-            ClosePlugins(AvailableServerPlugins);
+            if (AvailableServerPlugins != null)
+                ClosePlugins(AvailableServerPlugins);
             AvailableServerPlugins = null;
 
             availableDialerPlugins = null;
@@ -355,12 +356,11 @@ namespace FenteLix
             try
             {
                 string connectionId = "ipc_IxledorNOWServerPlugin_" + serverType.FullName;
-                SecurityIdentifier everyoneSID = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
-                NTAccount everyoneAccount = (NTAccount)everyoneSID.Translate(typeof(NTAccount));
-                Console.WriteLine("Everyone account:" + everyoneAccount.Value);
+                string serviceAccount = WindowsIdentity.GetCurrent().Name;
+                Console.WriteLine("Service account:" + serviceAccount);
                 System.Collections.IDictionary properties = new System.Collections.Hashtable();
                 properties["portName"] = connectionId; // This name is used by both the client and the server for making a connection.
-                properties["authorizedGroup"] = everyoneAccount.Value; // Allow all users to access the service.  This could be locked down more if needed.
+                properties["authorizedGroup"] = serviceAccount; // Only the account the service runs as may connect.
                 channel = new IpcServerChannel(properties, new BinaryServerFormatterSinkProvider());
                 try
                 {
