@@ -113,15 +113,19 @@ public class UiElementsTests
     }
 
     [Fact]
-    public void DisabledExtensionedTextBoxLeavesTextAsSet()
+    public void DisabledExtensionedTextBoxKeepsItsPrefixAndRaisesTextChanged()
     {
         ExtensionedTextBox t = new ExtensionedTextBox();
+        int changes = 0;
+        t.TextChanged += delegate { changes++; };
         using (Host(t))
         {
             t.SetExtension("ID-");
             t.Enabled = false;
+            changes = 0;
             t.Text = "x";
-            Assert.Equal("x", t.Text);
+            Assert.Equal("ID-x", t.Text);
+            Assert.Equal(2, changes);
             Assert.True(t.ReadOnly);
         }
     }

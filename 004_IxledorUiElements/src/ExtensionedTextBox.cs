@@ -32,8 +32,8 @@ namespace Ixledor.UiElements
             // it.
             if (m.Msg == 0xf)
             {
-                Graphics g = CreateGraphics();
-                g.DrawRectangle(borderPen, ClientRectangle);
+                using (Graphics g = CreateGraphics())
+                    g.DrawRectangle(borderPen, ClientRectangle);
             }
         }
 
@@ -53,7 +53,6 @@ namespace Ixledor.UiElements
 
         protected override void OnTextChanged(EventArgs e)
         {
-            if (!this.Enabled) return;
             base.OnTextChanged(e);
             ModifyText();
             MaintainSelection();
@@ -239,6 +238,7 @@ namespace Ixledor.UiElements
             set
             {
                 borderColor = value;
+                borderPen.Dispose();
                 borderPen = new Pen(borderColor, 2);
                 this.Invalidate();
             }

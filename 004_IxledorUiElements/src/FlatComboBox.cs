@@ -24,8 +24,8 @@ namespace Ixledor.UiElements
             // 0xf is WM_PAINT; the border is drawn after the native paint so it stays visible.
             if (m.Msg == 0xf)
             {
-                Graphics g = CreateGraphics();
-                g.DrawRectangle(borderPen, ClientRectangle);
+                using (Graphics g = CreateGraphics())
+                    g.DrawRectangle(borderPen, ClientRectangle);
             }
         }
 
@@ -47,6 +47,7 @@ namespace Ixledor.UiElements
             set
             {
                 borderColor = value;
+                borderPen.Dispose();
                 borderPen = new Pen(borderColor, 2);
                 this.Invalidate();
             }

@@ -26,8 +26,8 @@ namespace Ixledor.UiElements
             // 0xf is WM_PAINT; the border is drawn after the base paint.
             if (m.Msg == 0xf)
             {
-                Graphics g = CreateGraphics();
-                g.DrawRectangle(borderPen, ClientRectangle);
+                using (Graphics g = CreateGraphics())
+                    g.DrawRectangle(borderPen, ClientRectangle);
             }
         }
 
@@ -46,6 +46,7 @@ namespace Ixledor.UiElements
             set
             {
                 borderColor = value;
+                borderPen.Dispose();
                 borderPen = new Pen(borderColor, 2);
                 this.Invalidate();
             }

@@ -30,10 +30,14 @@ namespace Ixledor.UiElements
 
         private void DrawText(Graphics g, string t)
         {
-            StringFormat f = new StringFormat();
-            f.Alignment = StringAlignment.Center;
-            f.LineAlignment = StringAlignment.Center;
-            g.DrawString(t, new System.Drawing.Font("Microsoft Sans Serif", 10, System.Drawing.FontStyle.Bold), new SolidBrush(Color.White), this.DisplayRectangle, f);
+            using (StringFormat f = new StringFormat())
+            using (Font font = new System.Drawing.Font("Microsoft Sans Serif", 10, System.Drawing.FontStyle.Bold))
+            using (SolidBrush brush = new SolidBrush(Color.White))
+            {
+                f.Alignment = StringAlignment.Center;
+                f.LineAlignment = StringAlignment.Center;
+                g.DrawString(t, font, brush, this.DisplayRectangle, f);
+            }
         }
     }
 }
