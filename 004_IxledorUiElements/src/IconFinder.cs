@@ -49,23 +49,27 @@ namespace Ixledor.UiElements
                 {
                     string[] valueNames = extensionSubKey.GetValueNames();
                     extensionKey = classesRoot.OpenSubKey(extensionSubKey.GetValue(string.Empty).ToString());
+                    extensionSubKey.Close();
                     RegistryKey newKey = null;
                     try
                     {
                         // Follows CurVer to the current version of the ProgID when it exists; if
                         // it is absent, the original key is kept.
-                        newKey = classesRoot.OpenSubKey(extensionKey.OpenSubKey("CurVer").GetValue(string.Empty).ToString());
+                        using (RegistryKey curVerKey = extensionKey.OpenSubKey("CurVer"))
+                            newKey = classesRoot.OpenSubKey(curVerKey.GetValue(string.Empty).ToString());
                     }
                     catch (Exception)
                     { }
                     if (newKey != null)
                     {
+                        extensionKey.Close();
                         extensionKey = newKey;
                     }
                 }
 
-                if (extensionKey == null || extensionKey.OpenSubKey("DefaultIcon").GetValue(string.Empty) == null
-                    || extensionKey.OpenSubKey("DefaultIcon").GetValue(string.Empty).ToString() == "%1")
+                RegistryKey defaultIconKey = extensionKey == null ? null : extensionKey.OpenSubKey("DefaultIcon");
+                if (defaultIconKey == null || defaultIconKey.GetValue(string.Empty) == null
+                    || defaultIconKey.GetValue(string.Empty).ToString() == "%1")
                 {
                     // These extensions fall back to the .txt key when no usable DefaultIcon exists
                     // or its value is "%1".
@@ -73,12 +77,15 @@ namespace Ixledor.UiElements
                         extension == ".chm" || extension == ".hlp" ||
                         extension == ".wav" || extension == ".mid")
                     {
+                        if (extensionKey != null) extensionKey.Close();
                         extensionKey = classesRoot.OpenSubKey(".txt");
                     }
                 }
+                if (defaultIconKey != null) defaultIconKey.Close();
 
                 //get the default icon from the key
-                iconLocation = extensionKey.OpenSubKey("DefaultIcon").GetValue(string.Empty).ToString().Replace("\"", string.Empty);
+                using (RegistryKey iconKey = extensionKey.OpenSubKey("DefaultIcon"))
+                    iconLocation = iconKey.GetValue(string.Empty).ToString().Replace("\"", string.Empty);
                 // DefaultIcon has the form "path,index"; when no index is given, 0 is used.
                 string[] iconPath = iconLocation.Split(',');
                 if (iconPath == null || iconPath.Length == 0)
@@ -101,6 +108,7 @@ namespace Ixledor.UiElements
             }
             finally
             {
+                if (extensionKey != null) extensionKey.Close();
                 // Both handle arrays are freed whatever happens, because ExtractIconEx may fill
                 // both of them.
                 foreach (IntPtr i in large)
