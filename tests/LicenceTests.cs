@@ -205,6 +205,8 @@ public class LicenceTests
 		FeatureLimits.SaveFile.Save();
 		File.Delete(Directories.Settings + "feature_settings.xml");
 		AssertReloaded(expected);
+		File.WriteAllText(Directories.Settings + "feature_settings.xml", "<FeatureSaveFileXml><descriptors>");
+		AssertReloaded(expected);
 	}
 
 	// y^2 = x^3 + 2x + 3 over the field of 97, with the points (3, 6) and (0, 10) on it.

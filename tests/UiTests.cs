@@ -398,11 +398,14 @@ public class UiTests : IDisposable
 	[Fact]
 	public void SettingsWindowSavesOnlyValidValuesAndThePanelRevalidates()
 	{
-		F.InterfaceData upstream = Adapter("up1", F.InterfaceType.LAN, true);
-		PluginSettingCollection plugin = new PluginSettingCollection { guid = "p1", name = "Plugin" };
-		plugin.settings["Port"] = new PluginSetting { Name = "Port", Validation = new ValidationInt(), Value = "x" };
-		upstream.upstreamSettings.Add(plugin);
-		HotspotSettingsPanel panel = Window(Settings("home", "password1", "up1", Wpa2), Adapter("ap1", F.InterfaceType.WIFI, false, Wpa2), upstream);
+		F.InterfaceData upstream = Adapter("up1", F.InterfaceType.LAN, true), other = Adapter("up2", F.InterfaceType.LAN, true);
+		foreach (F.InterfaceData data in new[] { upstream, other })
+		{
+			PluginSettingCollection plugin = new PluginSettingCollection { guid = "p1", name = "Plugin" };
+			plugin.settings["Port"] = new PluginSetting { Name = "Port", Validation = new ValidationInt(), Value = "x" };
+			data.upstreamSettings.Add(plugin);
+		}
+		HotspotSettingsPanel panel = Window(Settings("home", "password1", "up1", Wpa2), Adapter("ap1", F.InterfaceType.WIFI, false, Wpa2), upstream, other);
 		Assert.Equal("-892137006", Error(panel, "internet"));
 
 		Ctl<Button>(panel, "internetSettingsButton").PerformClick();
@@ -420,6 +423,10 @@ public class UiTests : IDisposable
 		Assert.False(settings.Visible);
 		Assert.Equal("42", Setting(panel).Value);
 		Assert.Equal("", Error(panel, "internet"));
+		SC.InterfaceData second = null;
+		foreach (ImagedComboBoxItem item in Ctl<ImagedComboBox>(panel, "internetComboBox").Items)
+			if (item.Tag != null && ((SC.InterfaceData)item.Tag).Guid == "up2") second = (SC.InterfaceData)item.Tag;
+		Assert.Equal("42", second.upstreamSettings[0].settings["Port"].Value);
 	}
 
 	static PluginSetting Setting(HotspotSettingsPanel panel)

@@ -133,7 +133,7 @@ partial class ClientStatusPanel {
         this.buttonPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
         this.buttonPanel.Controls.Add(this.actionButtonOne, 0, 0);
         this.buttonPanel.Controls.Add(this.actionButtonTwo, 0, 1);
-        this.buttonPanel.Controls.Add(this.textButton, 2, 1);
+        this.buttonPanel.Controls.Add(this.textButton, 1, 1);
         this.buttonPanel.Controls.Add(this.toggleButton, 1, 0);
         this.buttonPanel.Location = new System.Drawing.Point(163, 0);
         this.buttonPanel.Margin = new System.Windows.Forms.Padding(0);

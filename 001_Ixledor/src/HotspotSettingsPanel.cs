@@ -264,7 +264,7 @@ internal sealed class HotspotSettingsPanel : UserControl
             if (item.Tag is InterfaceData)
             {
                 InterfaceData data = (InterfaceData)item.Tag;
-                internetChanged = internetChanged || ApplyPluginSettings(settings, data);
+                internetChanged = ApplyPluginSettings(settings, data) || internetChanged;
             }
         }
         foreach (ImagedComboBoxItem item in accessPointComboBox.Items)
@@ -272,7 +272,7 @@ internal sealed class HotspotSettingsPanel : UserControl
             if (item.Tag is InterfaceData)
             {
                 InterfaceData data = (InterfaceData)item.Tag;
-                accessPointChanged = accessPointChanged || ApplyPluginSettings(settings, data);
+                accessPointChanged = ApplyPluginSettings(settings, data) || accessPointChanged;
             }
         }
         if (internetChanged)
@@ -586,9 +586,10 @@ internal sealed class HotspotSettingsPanel : UserControl
                 errorObj.errorText = StringDecoder.GetString(-892110329);
                 Exceptions.ShowError(errorObj, StringDecoder.GetString(-892110096), log);
                 ClientManager.GetInstance().RefreshStatus();
+                return;
             }
             // This sleep runs on the UI thread, so the panel does not respond for 5 seconds. It is
-            // reached whether or not the command returned 0.
+            // reached only when the command returned 0.
             Thread.Sleep(5000);
             ClientManager.GetInstance().SetState(HotspotState.Installing);
             ClientManager.GetInstance().RefreshStatus();
@@ -613,6 +614,10 @@ internal sealed class HotspotSettingsPanel : UserControl
                     errorObj.errorCode = 3473989634u;
                     errorObj.errorText = ThemeProvider.GetTheme().NameShort + StringDecoder.GetString(-892110169) + ThemeProvider.GetTheme().NameShort + StringDecoder.GetString(-892109554) + ThemeProvider.GetTheme().NameShort + StringDecoder.GetString(-892109342);
                     Exceptions.ShowError(errorObj, ThemeProvider.GetTheme().NameShort + StringDecoder.GetString(-892109426), log);
+                    if (driver != IntPtr.Zero)
+                    {
+                        Ndisapi.CloseFilterDriver(driver);
+                    }
                     throw new Exception(ThemeProvider.GetTheme().NameShort + StringDecoder.GetString(-892109426));
                 }
                 if (driver != IntPtr.Zero)
@@ -851,6 +856,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     }
                 }
             }
+            registryKey.Close();
         }
     }
     /// <summary>
@@ -1125,6 +1131,12 @@ internal sealed class HotspotSettingsPanel : UserControl
         Graphics graphics3 = sharingModeComboBox.CreateGraphics();
         Pen pen3 = new Pen(Brushes.Black, 2f);
         graphics3.DrawRectangle(pen3, sharingModeComboBox.ClientRectangle);
+        pen.Dispose();
+        pen2.Dispose();
+        pen3.Dispose();
+        graphics.Dispose();
+        graphics2.Dispose();
+        graphics3.Dispose();
     }
     private void OnLogoClick(object sender, EventArgs e)
     {
@@ -2397,7 +2409,7 @@ internal sealed class HotspotSettingsPanel : UserControl
             inerror = true;
         }
         internetErrorLabel.Text = str;
-        base.ForeColor = color;
+        internetErrorLabel.ForeColor = color;
         if (str == string.Empty)
         {
             internetErrorLabel.Visible = false;
@@ -2801,6 +2813,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                 sharingModeLabel.Visible = true;
                 sharingModeComboBox.Visible = true;
             }
+            inreason = String.Empty;
             this.ValidateSsidInput(ref flag, ref inreason);
             this.UpdatePasswordToolTips();
             this.UpdateSsidToolTips();
@@ -3010,6 +3023,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     }
                 }
             }
+            graphics.Dispose();
             int index = 0;
             foreach (ImagedComboBoxItem item in internetComboBox.Items)
             {
@@ -3392,6 +3406,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     }
                 }
             }
+            graphics.Dispose();
             // Selection order is: the saved currentAPGuid, then the first adapter supporting
             // AccessPoint, then AdHoc, then Wired, and finally index 0 further down.
             bool selected = false;

@@ -112,6 +112,8 @@ internal sealed class SlantedTabRenderer : ShapeRendererBase
         }
 
         pen.Dispose();
+        tabPath.Dispose();
+        myPath.Dispose();
     }
 }
 #endregion DefaultDrawing

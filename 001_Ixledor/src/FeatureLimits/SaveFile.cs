@@ -113,7 +113,7 @@ namespace FeatureLimits
 
         /// <summary>
         /// XmlSerializer reports malformed or mismatched content as InvalidOperationException. That
-        /// is logged here and not rethrown.
+        /// is logged here and rethrown, so OpenSettings falls back to the backup.
         /// </summary>
         private static void deserialize(String path)
         {
@@ -125,6 +125,7 @@ namespace FeatureLimits
             catch (InvalidOperationException e)
             {
                 log.Debug("Settings file in wrong format", e);
+                throw;
             }
         }
 
@@ -188,8 +189,6 @@ namespace FeatureLimits
                     Directory.CreateDirectory(Library.Directories.Settings);
                 }
 
-                TextWriter writer = new StreamWriter(Library.Directories.Settings + @"/feature_settings.xml");
-
                 FeatureSaveFileXml toSave = new FeatureSaveFileXml();
 
                 //add descriptors
@@ -210,10 +209,12 @@ namespace FeatureLimits
                     }
                 }
 
-                // If this throws, the writer is not closed and the backup handling below is
-                // skipped. The outer catch only logs.
-                serializer.Serialize(writer, toSave);
-                writer.Close();
+                // If this throws, the writer is still closed, the backup handling below is
+                // skipped and the outer catch only logs.
+                using (TextWriter writer = new StreamWriter(Library.Directories.Settings + @"/feature_settings.xml"))
+                {
+                    serializer.Serialize(writer, toSave);
+                }
 
                 if (File.Exists(Library.Directories.Settings + @"/feature_settings..xml"))
                 {
