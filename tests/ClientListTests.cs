@@ -127,6 +127,16 @@ public class ClientListTests : IDisposable
 	}
 
 	[Fact]
+	public void TooltipCountsWholeDaysIntoTheConnectedTime()
+	{
+		IxledorNOWClientData c = Client("alpha", null, ClientState.Disconnected);
+		c.secondsConnected = 90061;
+		DeviceListItem item = new DeviceListItem(c);
+		Call(item, "OnMouseEnter", EventArgs.Empty);
+		Assert.EndsWith("\nTime Healthy: 25:01:01", ((ToolTip)Get(item, "toolTip")).GetToolTip(item));
+	}
+
+	[Fact]
 	public void ClientRowsSortByTheirFirstDisplayLine()
 	{
 		ListPanel list = new ListPanel();

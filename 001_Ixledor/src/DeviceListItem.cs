@@ -339,17 +339,17 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
             {
                 log.Error(StringDecoder.GetString(-892089764), ex);
             }
-            string cts = string.Format("{0:00}:{1:00}:{2:00}", ts.Hours, ts.Minutes, ts.Seconds);
+            string cts = string.Format("{0:00}:{1:00}:{2:00}", (int)ts.TotalHours, ts.Minutes, ts.Seconds);
 
             List<string> hostValues = GetDisplayLines(clientData);
             string hostNameItem = string.Empty;
-            // A non-empty displayName wins. Otherwise the first display line is used only when
-            // there are at least two lines, so a single line leaves the name blank.
+            // A non-empty displayName wins. Otherwise the first display line is used, as on the
+            // title label.
             if (clientData.displayName != null && clientData.displayName != string.Empty)
             {
                 hostNameItem = clientData.displayName;
             }
-            else if (hostValues.Count > 1)
+            else if (hostValues.Count > 0)
             {
                 hostNameItem = hostValues[0];
             }
@@ -649,11 +649,12 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
                 List<String> thisItems = GetDisplayLines(this.clientData);
                 List<String> thatItems = GetDisplayLines(clientData);
 
-                // Items without display lines sort first. Otherwise the order is by the first
-                // display line using the culture-aware string.CompareTo.
+                // Items without display lines sort first, and two such items compare equal.
+                // Otherwise the order is by the first display line using the culture-aware
+                // string.CompareTo.
                 if (thisItems.Count < 1 || thatItems.Count < 1)
                 {
-                    return -1;
+                    return thisItems.Count.CompareTo(thatItems.Count);
                 }
                 return thisItems[0].CompareTo(thatItems[0]);
             }
@@ -665,11 +666,11 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
     #region rename
     private void forceRenameClient(object sender, EventArgs e)
     {
-        // Only an empty displayName falls back to hostname; a null displayName is passed to the
-        // dialog as is.
-        string name = clientData.displayName == string.Empty ? clientData.hostname : clientData.displayName;
+        // A null or empty displayName falls back to hostname.
+        string name = string.IsNullOrEmpty(clientData.displayName) ? clientData.hostname : clientData.displayName;
         NameDialog dialog = new NameDialog(name);
         dialog.ShowDialog();
+        dialog.Dispose();
         // An empty name from the dialog leaves the current name unchanged.
         if (!dialog.NewName.Equals(string.Empty))
         {
@@ -1197,9 +1198,11 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
                         String tempPath = fileDir + "\\" + zipName;
                         log.Debug("temporary zip file directory(" + path + ") to file(" + tempPath);
 
-                        ZipFile zip = new ZipFile(tempPath);
-                        zip.AddDirectory(path);
-                        zip.Save();
+                        using (ZipFile zip = new ZipFile(tempPath))
+                        {
+                            zip.AddDirectory(path);
+                            zip.Save();
+                        }
 
                         this.Invoke(new ClientStatusPanel.UpdateDelegate(transfer.FinishCompressing));
 
@@ -1248,25 +1251,27 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
                     String tempPath = fileDir + "\\" + zipName;
                     log.Debug(StringDecoder.GetString(-892087886) + tempPath);
 
-                    ZipFile zip = new ZipFile(tempPath);
-                    zipContext.processedCount = 0;
-                    // Folders are added whole and files singly. Progress is pushed to the UI after
-                    // each path, and a missing path throws and ends the whole job.
-                    foreach (String path in zipContext.paths)
+                    using (ZipFile zip = new ZipFile(tempPath))
                     {
-                        FileAttributes attr = System.IO.File.GetAttributes(path);
-                        if ((attr & FileAttributes.Directory) == FileAttributes.Directory)
+                        zipContext.processedCount = 0;
+                        // Folders are added whole and files singly. Progress is pushed to the UI
+                        // after each path, and a missing path throws and ends the whole job.
+                        foreach (String path in zipContext.paths)
                         {
-                            zip.AddDirectory(path);
+                            FileAttributes attr = System.IO.File.GetAttributes(path);
+                            if ((attr & FileAttributes.Directory) == FileAttributes.Directory)
+                            {
+                                zip.AddDirectory(path);
+                            }
+                            else
+                            {
+                                zip.AddFile(path);
+                            }
+                            zipContext.processedCount++;
+                            this.Invoke(new ClientStatusPanel.UpdateDelegate(zipContext.UpdateZipProgress));
                         }
-                        else
-                        {
-                            zip.AddFile(path);
-                        }
-                        zipContext.processedCount++;
-                        this.Invoke(new ClientStatusPanel.UpdateDelegate(zipContext.UpdateZipProgress));
+                        zip.Save();
                     }
-                    zip.Save();
 
                     this.Invoke(new ClientStatusPanel.UpdateDelegate(transfer.FinishZip));
 

@@ -163,12 +163,12 @@ namespace Ixledor.ui.FileTransfer
 
                     WebRequest request = WebRequest.Create(url);
                     request.Proxy = null;
-                    // The wait below ends after 2000 ms even with no response yet. EndGetResponse
-                    // then blocks until the request completes or times out, and any exception it
-                    // throws is swallowed, leaving response empty.
+                    // Timeout does not hold for an asynchronous request on .NET Framework, so one
+                    // still unanswered after the 2000 ms wait below is aborted. EndGetResponse then
+                    // throws, and any exception here is swallowed, leaving response empty.
                     request.Timeout = 2000;
                     IAsyncResult result = request.BeginGetResponse(null, null);
-                    result.AsyncWaitHandle.WaitOne(2000, true);
+                    if (!result.AsyncWaitHandle.WaitOne(2000, true)) request.Abort();
                     webResponse = request.EndGetResponse(result);
                     stream = webResponse.GetResponseStream();
                     reader = new StreamReader(stream);
@@ -268,7 +268,7 @@ namespace Ixledor.ui.FileTransfer
                     request.Proxy = null;
                     request.Timeout = 2000;
                     IAsyncResult result = request.BeginGetResponse(null, null);
-                    result.AsyncWaitHandle.WaitOne(2000, true);
+                    if (!result.AsyncWaitHandle.WaitOne(2000, true)) request.Abort();
                     webResponse = request.EndGetResponse(result);
                     stream = webResponse.GetResponseStream();
                     reader = new StreamReader(stream);
@@ -368,9 +368,10 @@ namespace Ixledor.ui.FileTransfer
         }
 
         /// <summary>
-        /// Tells the recipient that a file is waiting. The file name is added to the query without
-        /// escaping. With the 500 ms timeout, a peer that is slow or down is only logged and never
-        /// retried here. Checker calls this again every cycle while the transfer is still pending.
+        /// Tells the recipient that a file is waiting. The file name is escaped into the query, so
+        /// the recipient reads it whole. With the 500 ms timeout, a peer that is slow or down is
+        /// only logged and never retried here. Checker calls this again every cycle while the
+        /// transfer is still pending.
         /// </summary>
         private static void pingRemote(FT_TransferInformation ft)
         {
@@ -383,7 +384,7 @@ namespace Ixledor.ui.FileTransfer
                                    "/incoming" +
                                    "?transferId=" + ft.TransferId +
                                    "&filesize=" + ft.FileSize +
-                                   "&filename=" + ft.FileShortName;
+                                   "&filename=" + Uri.EscapeDataString(ft.FileShortName);
                 var request = (HttpWebRequest) WebRequest.Create(uriString);
                 request.Method = "GET";
                 request.Timeout = 500;
