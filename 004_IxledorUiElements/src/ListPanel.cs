@@ -96,16 +96,16 @@ namespace Ixledor.UiElements
         /// <summary>
         /// Returns the first control whose cell is at (col, row), or null if there is none.
         /// </summary>
-        public static Control GetAnyControlAt(TableLayoutPanel pp, int col, int row)
+        public static Control GetAnyControlAt(TableLayoutPanel panel, int col, int row)
         {
             bool found = false;
             Control ret = null;
-            foreach (Control c in pp.Controls)
+            foreach (Control c in panel.Controls)
             {
-                TableLayoutPanelCellPosition p = pp.GetCellPosition(c);
+                TableLayoutPanelCellPosition p = panel.GetCellPosition(c);
                 if (p.Column == col)
                 {
-                    if (pp.GetCellPosition(c).Row == row)
+                    if (panel.GetCellPosition(c).Row == row)
                     {
                         ret = c;
                         found = true;
