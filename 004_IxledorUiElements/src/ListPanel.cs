@@ -57,7 +57,7 @@ namespace Ixledor.UiElements
         /// </summary>
         public void Add(Control control)
         {
-            int newrow = Insert();
+            int newrow = AddRow();
             if (Sorted)
             {
                 int i;
@@ -84,7 +84,7 @@ namespace Ixledor.UiElements
         /// Grows the table by one auto-sized row and returns that row's index, which equals the old
         /// RowCount.
         /// </summary>
-        private int Insert()
+        private int AddRow()
         {
             int pos = RowCount;
             RowCount += 1;
