@@ -26,8 +26,6 @@ namespace Ixledor.UiElements
 
         void ListPanel_CellPaint(object sender, TableLayoutCellPaintEventArgs e)
         {
-            Graphics g = e.Graphics;
-
             Rectangle r = e.CellBounds;
 
             using (Pen p = new Pen(BorderColor, 0))
