@@ -111,18 +111,18 @@ namespace Ixledor.UiElements
                 if (extensionKey != null) extensionKey.Close();
                 // Both handle arrays are freed whatever happens, because ExtractIconEx may fill
                 // both of them.
-                foreach (IntPtr i in large)
+                foreach (IntPtr hIcon in large)
                 {
-                    if (i != IntPtr.Zero)
+                    if (hIcon != IntPtr.Zero)
                     {
-                        DestroyIcon(i);
+                        DestroyIcon(hIcon);
                     }
                 }
-                foreach (IntPtr i in small)
+                foreach (IntPtr hIcon in small)
                 {
-                    if (i != IntPtr.Zero)
+                    if (hIcon != IntPtr.Zero)
                     {
-                        DestroyIcon(i);
+                        DestroyIcon(hIcon);
                     }
                 }
             }
