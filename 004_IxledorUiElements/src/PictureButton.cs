@@ -145,8 +145,6 @@ namespace Ixledor.UiElements
                 if (this.Enabled && pressed && _pressedImage != null) DrawImage(pe.Graphics, _pressedImage);
                 else if (this.Enabled && hovering && _hoverImage != null)
                     DrawImage(pe.Graphics, _hoverImage);
-                else if (this.Enabled && hovering && _hoverImage != null)
-                    DrawImage(pe.Graphics, _hoverImage);
                 else if (!this.Enabled && _disabledImage != null)
                     DrawImage(pe.Graphics, _disabledImage);
                 else if (_restImage != null) DrawImage(pe.Graphics, _restImage);
