@@ -261,7 +261,7 @@ namespace FenteLix
     }
 
     /// <summary>
-    /// The service's hidden strings: each id stands for its own text (PLAN.md, hidden strings).
+    /// The service's hidden strings: each id stands for its own text.
     /// </summary>
     public static class Strings
     {
