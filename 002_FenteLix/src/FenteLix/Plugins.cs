@@ -132,7 +132,7 @@ namespace FenteLix
             {
                 if (plugin.Instance is IPlugin)
                 {
-                    ((IPlugin)plugin.Instance).Dispose();
+                    plugin.Instance.Dispose();
                 }
                 plugin.Instance = null;
             }
@@ -195,7 +195,7 @@ namespace FenteLix
             AvailablePlugin availablePlugin = AvailableServerPlugins.Find(plugin);
             if (availablePlugin != null)
             {
-                IPlugin iplugin = availablePlugin.Instance as IPlugin;
+                IPlugin iplugin = availablePlugin.Instance;
                 if (iplugin != null)
                 {
                     log.Debug("Setting setting " + setting.Name + " for plugin " + availablePlugin.Instance.Name);
@@ -221,7 +221,7 @@ namespace FenteLix
                     IxledorPluginSettings.PluginSettingCollection colSettings = pluginSettings[availablePlugin.Instance.GUID.ToString()];
                     if (colSettings.settings.ContainsKey(setting))
                     {
-                        return (IxledorPluginSettings.PluginSetting)colSettings.settings[setting];
+                        return colSettings.settings[setting];
                     }
                 }
             }
@@ -235,7 +235,7 @@ namespace FenteLix
                 IxledorPluginSettings.PluginSettingCollection colSettings = pluginSettings[plugin.GUID.ToString()];
                 if (colSettings.settings.ContainsKey(setting.Name))
                 {
-                    return (IxledorPluginSettings.PluginSetting)colSettings.settings[setting.Name];
+                    return colSettings.settings[setting.Name];
                 }
             }
 
@@ -279,7 +279,7 @@ namespace FenteLix
             WinPkLib.NAT.RemoveFirewallEntry(entry.GUID);
 
             // Add the base firewall entry first
-            WinPkLib.NAT.AddFirewallEntry(entry.GUID, (int)entry.action);
+            WinPkLib.NAT.AddFirewallEntry(entry.GUID, entry.action);
 
             // Now add the individual rules to the entry
             foreach (FirewallRule rule in entry.rules)
