@@ -502,7 +502,7 @@ internal sealed class InterfaceDiscovery
 								// value alone.
 								if (adapter.Speed >= 0)
 								{
-									data.Speed = (uint)adapter.Speed;
+									data.Speed = adapter.Speed;
 								}
 								// A plugin can only turn hasInternet on for a matched adapter,
 								// never off; WarnNoInternet, by contrast, is always taken from the
@@ -558,7 +558,7 @@ internal sealed class InterfaceDiscovery
 							data.Type = InterfaceType.PLUGIN;
 							if (adapter.Speed >= 0)
 							{
-								data.Speed = (uint)adapter.Speed;
+								data.Speed = adapter.Speed;
 							}
 							data.hasInternet = adapter.hasInternet;
 							data.WarnNoInternet = adapter.WarnNoInternet;
@@ -613,7 +613,7 @@ internal sealed class InterfaceDiscovery
 								}
 								if (adapter.Speed >= 0)
 								{
-									data.Speed = (uint)adapter.Speed;
+									data.Speed = adapter.Speed;
 								}
 								if (adapter.hasInternet)
 								{
@@ -657,7 +657,7 @@ internal sealed class InterfaceDiscovery
 							data.Type = InterfaceType.PLUGIN;
 							if (adapter.Speed >= 0)
 							{
-								data.Speed = (uint)adapter.Speed;
+								data.Speed = adapter.Speed;
 							}
 							data.hasInternet = adapter.hasInternet;
 							data.WarnNoInternet = adapter.WarnNoInternet;
