@@ -36,11 +36,11 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
         Rule item;
         // Used as the name prefix and as the Grouping, so renaming it changes how every rule is
         // identified.
-        string str = "Ixledor Firewall";
+        string groupName = "Ixledor Firewall";
         try
         {
             item = new Rule();
-            item.Name = str + " - Dual Server";
+            item.Name = groupName + " - Dual Server";
             item.Action = Action.Allow;
             // Resolved against the process working directory when the rules are built, not against
             // the executable's location.
@@ -48,7 +48,7 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
             item.Direction = RuleDirection.In;
             item.EdgeTraversal = false;
             item.Enabled = true;
-            item.Grouping = str;
+            item.Grouping = groupName;
             // All bits set, so the rule covers every firewall profile flag.
             item.Profiles = int.MaxValue;
             item.Protocol = UdpProtocol;
@@ -66,13 +66,13 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
         try
         {
             item = new Rule();
-            item.Name = str + " - Dual Server DHCP";
+            item.Name = groupName + " - Dual Server DHCP";
             item.Action = Action.Allow;
             item.ApplicationName = System.IO.Directory.GetCurrentDirectory() + @"\" + FenteLix.DualServer.DUALSERVER_EXE;
             item.Direction = RuleDirection.In;
             item.EdgeTraversal = false;
             item.Enabled = true;
-            item.Grouping = str;
+            item.Grouping = groupName;
             item.Profiles = int.MaxValue;
             item.Protocol = UdpProtocol;
             // The DHCP port is shifted by DUALSERVER_OFFSET. For an offset of 1000 the local port
@@ -91,13 +91,13 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
         try
         {
             item = new Rule();
-            item.Name = str + " - Dual Server client access";
+            item.Name = groupName + " - Dual Server client access";
             item.Action = Action.Allow;
             item.ApplicationName = System.IO.Directory.GetCurrentDirectory() + @"\" + FenteLix.DualServer.DUALSERVER_EXE;
             item.Direction = RuleDirection.In;
             item.EdgeTraversal = false;
             item.Enabled = true;
-            item.Grouping = str;
+            item.Grouping = groupName;
             item.Profiles = int.MaxValue;
             item.Protocol = UdpProtocol;
             item.LocalPorts = "41277";
@@ -114,7 +114,7 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
         try
         {
             item = new Rule();
-            item.Name = str + " - Services";
+            item.Name = groupName + " - Services";
             item.Action = Action.Allow;
             // If LOCALAPPDATA is unset, GetEnvironmentVariable returns null and the concatenation
             // treats it as empty, which leaves the relative path "\Ixledor\Services.exe".
@@ -122,7 +122,7 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
             item.Direction = RuleDirection.In;
             item.EdgeTraversal = false;
             item.Enabled = true;
-            item.Grouping = str;
+            item.Grouping = groupName;
             item.Profiles = int.MaxValue;
             item.Protocol = UdpProtocol;
             item.LocalPorts = "41242";
@@ -139,13 +139,13 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
         try
         {
             item = new Rule();
-            item.Name = str + " - WCF";
+            item.Name = groupName + " - WCF";
             item.Action = Action.Allow;
             item.ApplicationName = System.IO.Directory.GetCurrentDirectory() + @"\" + FenteLix.DualServer.DUALSERVER_EXE;
             item.Direction = RuleDirection.In;
             item.EdgeTraversal = false;
             item.Enabled = true;
-            item.Grouping = str;
+            item.Grouping = groupName;
             item.Profiles = int.MaxValue;
             item.Protocol = UdpProtocol;
             item.LocalPorts = "41235";
@@ -162,13 +162,13 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
         try
         {
             item = new Rule();
-            item.Name = str + " - WCF2";
+            item.Name = groupName + " - WCF2";
             item.Action = Action.Allow;
             item.ApplicationName = System.IO.Directory.GetCurrentDirectory() + @"\" + FenteLix.DualServer.DUALSERVER_EXE;
             item.Direction = RuleDirection.In;
             item.EdgeTraversal = false;
             item.Enabled = true;
-            item.Grouping = str;
+            item.Grouping = groupName;
             item.Profiles = int.MaxValue;
             item.Protocol = UdpProtocol;
             // Shifted by the same offset as the DHCP rule. An offset of 1000 gives "1053".
@@ -189,12 +189,12 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
             if (Ixledor.Library.OS.IsAtLeastVista())
             {
                 item = new Rule();
-                item.Name = str + " - GRE";
+                item.Name = groupName + " - GRE";
                 item.Action = Action.Allow;
                 item.Direction = RuleDirection.In;
                 item.EdgeTraversal = false;
                 item.Enabled = true;
-                item.Grouping = str;
+                item.Grouping = groupName;
                 item.Profiles = int.MaxValue;
                 // No application or ports are set, so this rule is limited only by protocol,
                 // direction and profile.
@@ -213,13 +213,13 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
         try
         {
             item = new Rule();
-            item.Name = str + " - IPSec (DHCP)";
+            item.Name = groupName + " - IPSec (DHCP)";
             item.Action = Action.Allow;
             item.ApplicationName = System.Environment.GetEnvironmentVariable("LOCALAPPDATA") + "\\Ixledor\\Services.exe";
             item.Direction = RuleDirection.In;
             item.EdgeTraversal = false;
             item.Enabled = true;
-            item.Grouping = str;
+            item.Grouping = groupName;
             item.Profiles = int.MaxValue;
             item.Protocol = UdpProtocol;
             item.LocalPorts = "67";
@@ -236,14 +236,14 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
         try
         {
             item = new Rule();
-            item.Name = str + " - IPSec";
+            item.Name = groupName + " - IPSec";
             item.Action = Action.Allow;
             // "System" stands for the kernel-level process rather than a file path.
             item.ApplicationName = "System";
             item.Direction = RuleDirection.In;
             item.EdgeTraversal = false;
             item.Enabled = true;
-            item.Grouping = str;
+            item.Grouping = groupName;
             item.Profiles = int.MaxValue;
             item.Protocol = UdpProtocol;
             item.LocalPorts = "500";
@@ -264,13 +264,13 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
             if (Ixledor.Library.OS.IsAtLeastVista())
             {
                 item = new Rule();
-                item.Name = str + " - Services OUT";
+                item.Name = groupName + " - Services OUT";
                 item.Action = Action.Allow;
                 item.ApplicationName = System.Environment.GetEnvironmentVariable("LOCALAPPDATA") + "\\Ixledor\\Services.exe";
                 item.Direction = RuleDirection.Out;
                 item.EdgeTraversal = false;
                 item.Enabled = true;
-                item.Grouping = str;
+                item.Grouping = groupName;
                 item.Profiles = int.MaxValue;
                 list.Add(item);
             }
@@ -286,13 +286,13 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
         try
         {
             item = new Rule();
-            item.Name = str + " - Services bind UDP";
+            item.Name = groupName + " - Services bind UDP";
             item.Action = Action.Allow;
             item.ApplicationName = System.Environment.GetEnvironmentVariable("LOCALAPPDATA") + "\\Ixledor\\Services.exe";
             item.Direction = RuleDirection.Out;
             item.EdgeTraversal = false;
             item.Enabled = true;
-            item.Grouping = str;
+            item.Grouping = groupName;
             item.Profiles = int.MaxValue;
             item.Protocol = UdpProtocol;
             // Restricts the remote port rather than the local one, because this outbound rule
@@ -313,13 +313,13 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
             if (Ixledor.Library.OS.IsAtLeastVista())
             {
                 item = new Rule();
-                item.Name = str + " - GRE OUT";
+                item.Name = groupName + " - GRE OUT";
                 item.Action = Action.Allow;
                 item.ApplicationName = System.Environment.GetEnvironmentVariable("LOCALAPPDATA") + "\\Ixledor\\Services.exe";
                 item.Direction = RuleDirection.Out;
                 item.EdgeTraversal = false;
                 item.Enabled = true;
-                item.Grouping = str;
+                item.Grouping = groupName;
                 item.Profiles = int.MaxValue;
                 item.Protocol = GreProtocol;
                 list.Add(item);
@@ -336,13 +336,13 @@ internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.Re
         try
         {
             item = new Rule();
-            item.Name = str + " - IPSec OUT";
+            item.Name = groupName + " - IPSec OUT";
             item.Action = Action.Allow;
             item.ApplicationName = "System";
             item.Direction = RuleDirection.Out;
             item.EdgeTraversal = false;
             item.Enabled = true;
-            item.Grouping = str;
+            item.Grouping = groupName;
             item.Profiles = int.MaxValue;
             item.Protocol = UdpProtocol;
             // Outbound counterpart of the inbound IPSec rule, matched on the remote port 500.
