@@ -68,31 +68,31 @@ namespace FenteLix
         private static void cleanUpInformation() 
         {
             bool changed = false;
-            bool uniqueListsOnly = false;
+            bool duplicatesFound = false;
             var cleanedUp = new List<AvoidedIPRange>();
             foreach (var range in ipInformation.avoidedIps)
             {
                 if (!cleanedUp.Contains(range))
                     cleanedUp.Add(range);
                 else 
-                    uniqueListsOnly = true;
+                    duplicatesFound = true;
             }
-            if (uniqueListsOnly)
+            if (duplicatesFound)
             {
                 ipInformation.avoidedIps = cleanedUp;
                 changed = true;
             }
 
-            uniqueListsOnly = false;
+            duplicatesFound = false;
             cleanedUp = new List<AvoidedIPRange>();
             foreach (var range in ipInformation.blackListedIps)
             {
                 if (!cleanedUp.Contains(range))
                     cleanedUp.Add(range);
                 else
-                    uniqueListsOnly = true;
+                    duplicatesFound = true;
             }
-            if (uniqueListsOnly)
+            if (duplicatesFound)
             {
                 ipInformation.blackListedIps = cleanedUp;
                 changed = true;
