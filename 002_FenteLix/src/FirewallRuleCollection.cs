@@ -7,7 +7,7 @@ using gma.Windows.Firewall;
 internal sealed class FirewallRuleCollection : System.Collections.ObjectModel.ReadOnlyCollection<gma.Windows.Firewall.Rule> {
     protected static readonly log4net.ILog Log = log4net.LogManager.GetLogger(typeof(FirewallRuleCollection));
     /// <summary>
-    /// IANA protocol numbers: 6 is TCP, 17 is UDP and 58 is ICMPv6.
+    /// IANA protocol numbers: 6 is TCP, 17 is UDP and 47 is GRE.
     /// </summary>
     private static int TcpProtocol = 6;
     private static int UdpProtocol = 17;
