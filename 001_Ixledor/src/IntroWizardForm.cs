@@ -34,7 +34,7 @@ internal sealed class IntroWizardForm : Form {
 		IntroWizardForm.instance = this;
 		InitializeComponent();
 		this.showUpgrade = showUpgrade;
-		var theme = ThemeProvider.bkh();
+		var theme = ThemeProvider.GetTheme();
 		BackColor = theme.ColorBackDark;
 		nextButton.BackColor = theme.ColorButton;
 		buyButton.BackColor = theme.ColorButton;

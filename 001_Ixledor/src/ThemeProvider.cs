@@ -10,16 +10,6 @@ internal static class ThemeProvider
     {
         return theme;
     }
-
-    public static Theme getInstance()
-    {
-        return GetTheme();
-    }
-
-    public static Theme bkh()
-    {
-        return GetTheme();
-    }
 }
 
 /// <summary>

@@ -82,7 +82,7 @@ namespace Ixledor.ui
                     log.Debug("Status of transfer is pending");
                     String hostname = GetHostname();
 
-                    this.Text = ThemeProvider.getInstance().NameShort + " File Transfer from " + hostname;
+                    this.Text = ThemeProvider.GetTheme().NameShort + " File Transfer from " + hostname;
                     this.filename.Text = hostname + " sent you the following file: \n" +
                                          _transferInformation.FileShortName + 
                                          " (" + FileFunctions.getFormattedFileSize(_transferInformation.FileSize) + ")";
