@@ -49,11 +49,6 @@ public partial class AppSession : Form
         return instance;
     }
 
-    public static AppSession bna()
-    {
-        return getInstance();
-    }
-
     internal HotspotSettingsPanel GetSettingsPanel()
     {
         return settingsPanel;

@@ -125,7 +125,7 @@ internal sealed class IntroWizardForm : Form {
 		}
 	}
 	void HandleBuyClick(object sender, EventArgs e) {
-		AppSession.bna();
+		AppSession.getInstance();
 		try {
 			// The wizard is hidden while the store dialog is open and shown again only if it is
 			// cancelled.
@@ -148,7 +148,7 @@ internal sealed class IntroWizardForm : Form {
 		}
 	}
 	void HandleTrialClick(object sender, EventArgs e) {
-		var session = AppSession.bna();
+		var session = AppSession.getInstance();
 		if (session != null) {
 			ActivationService.atz();
 		}
