@@ -329,7 +329,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
                 // stored plus 30 live gives 150 s, shown as 00:02:30. Convert.ToUInt64 rounds the
                 // double, and a negative value (dateconnected later than now) throws
                 // OverflowException.
-                ts = TimeSpan.FromSeconds((double)(secondsConnected + Convert.ToUInt64(activeSeconds)));
+                ts = TimeSpan.FromSeconds(secondsConnected + Convert.ToUInt64(activeSeconds));
             }
             catch (OverflowException)
             {

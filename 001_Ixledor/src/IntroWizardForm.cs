@@ -27,7 +27,7 @@ internal sealed class IntroWizardForm : Form {
 	/// <summary>
 	/// The upgrade slides show only when edition 11 is not allowed.
 	/// </summary>
-	public IntroWizardForm(bool showUsage) : this(showUsage, !LicenseManager.GetInstance().IsEditionAllowed((int)11)) {
+	public IntroWizardForm(bool showUsage) : this(showUsage, !LicenseManager.GetInstance().IsEditionAllowed(11)) {
 	}
 	public IntroWizardForm(bool showUsage, bool showUpgrade) {
 		// Only the most recently built form is reachable through GetInstance.
