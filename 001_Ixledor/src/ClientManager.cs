@@ -71,7 +71,7 @@ internal sealed class ClientManager
     {
         foreach (ClientNode node in new List<ClientNode>(instance.nodes.Values))
         {
-            node.GetItem().OnIconButtonDoubleClick();
+            node.GetItem().RefreshItem();
         }
     }
 

@@ -60,7 +60,7 @@ internal partial class ClientStatusPanel : FlagControl {
         subtitleLabel.ForeColor = t.ColorFontMedium;
     }
 
-    internal virtual void OnIconButtonDoubleClick() {
+    internal virtual void RefreshItem() {
     }
 
     protected virtual void OnSelfDoubleClick(object sender, EventArgs e) {
@@ -153,7 +153,7 @@ internal partial class ClientStatusPanel : FlagControl {
         toggleButton.Visible = isBttnReportingAvailable;
     }
 
-    protected virtual void OnTitleDoubleClick() {
+    protected virtual void UpdateToggleToolTip() {
     }
 
     protected void RaiseStateChanged(object sender, EventArgs e) {

@@ -130,7 +130,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
         textButton.Size = new Size(21, 15);
         actionButtonTwo.DoubleClick += new System.EventHandler(toggleDataExchangeAllowed);
         actionButtonOne.DoubleClick += new System.EventHandler(toggleInternetAllowed);
-        OnIconButtonDoubleClick();
+        RefreshItem();
         // Idle clients accept no drops, and refreshClient keeps this in step with later state
         // changes.
         if (clientData.state == ClientState.Disconnected)
@@ -154,9 +154,9 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
     /// <summary>
     /// The refresh is marshalled to the UI thread, and a failed Invoke is only logged.
     /// </summary>
-    internal override void OnIconButtonDoubleClick()
+    internal override void RefreshItem()
     {
-        base.OnIconButtonDoubleClick();
+        base.RefreshItem();
         if (this.InvokeRequired)
         {
             try
@@ -378,7 +378,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
         }
     }
 
-    protected override void OnTitleDoubleClick()
+    protected override void UpdateToggleToolTip()
     {
         try
         {
@@ -1093,7 +1093,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
 
     private void ClientPicture_MouseEnter(object sender, EventArgs e)
     {
-        OnTitleDoubleClick();
+        UpdateToggleToolTip();
     }
 
     public void StartServiceAction(DeviceTile tile, string key)
