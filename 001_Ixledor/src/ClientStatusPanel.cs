@@ -119,14 +119,14 @@ internal partial class ClientStatusPanel : FlagControl {
     protected virtual void OnActionButtonOneClick(object sender, EventArgs e) {
     }
 
-    protected override void ApplyStateChanged(bool behindTheme) {
+    protected override void ApplyStateChanged(bool state) {
         // Invoke runs the update on the thread that owns the handle and blocks until it finishes,
         // so SetFlag may be called from any thread.
         this.Invoke(new UpdateDelegate(delegate() {
             Theme t = ThemeProvider.GetTheme();
             // A set flag (an action or scan in progress, the toggle showing its progress image) turns
             // both labels white; a cleared one gives back the theme's colours the constructor sets.
-            if (!behindTheme) {
+            if (!state) {
                 titleLabel.ForeColor = t.ColorFontDark;
                 subtitleLabel.ForeColor = t.ColorFontMedium;
             } else {
