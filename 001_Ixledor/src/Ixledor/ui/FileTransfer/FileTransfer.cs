@@ -91,8 +91,7 @@ namespace Ixledor.ui.FileTransfer
         /// </summary>
         public static List<FT_TransferInformation> incomingTransfersFromIP(String IP)
         {
-            List<FT_TransferInformation> listFromIP = _incomingTransfers.getListFromIP(IP);
-            return listFromIP;
+            return _incomingTransfers.getListFromIP(IP);
         }
 
         /// <summary>
@@ -100,8 +99,7 @@ namespace Ixledor.ui.FileTransfer
         /// </summary>
         public static List<FT_TransferInformation> outgoingTransfersForIP(String IP)
         {
-            List<FT_TransferInformation> listFromIP = _outgoingTransfers.getListFromIP(IP);
-            return listFromIP; 
+            return _outgoingTransfers.getListFromIP(IP);
         }
 
         /// <summary>
@@ -109,8 +107,7 @@ namespace Ixledor.ui.FileTransfer
         /// </summary>
         public static List<FT_TransferInformation> outgoingTransfers()
         {
-            List<FT_TransferInformation> list = _outgoingTransfers.getList();
-            return list;
+            return _outgoingTransfers.getList();
         }
 
         /// <summary>
@@ -118,8 +115,7 @@ namespace Ixledor.ui.FileTransfer
         /// </summary>
         public static List<FT_TransferInformation> incomingTransfers()
         {
-            List<FT_TransferInformation> list = _incomingTransfers.getList();
-            return list;
+            return _incomingTransfers.getList();
         }
 
         /// <summary>
