@@ -1019,8 +1019,8 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
             // exists. The tile is disposed after it has left the panel.
             if (services.ContainsKey(key))
             {
-                DeviceTile vtlItem = services[key];
-                serviceListPanel.Controls.Remove(vtlItem);
+                DeviceTile tile = services[key];
+                serviceListPanel.Controls.Remove(tile);
                 services.Remove(key);
                 serviceData.Remove(key);
                 serviceCount--;
@@ -1031,7 +1031,7 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
                     setServicePanelsDisabled();
                 }
                 updateClientNameLabel();
-                vtlItem.Dispose();
+                tile.Dispose();
             }
         }
         finally
@@ -1359,8 +1359,8 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
         }
         // The suppression setting is cleared on every permitted drop.
         Preferences.GetInstance().ClearDialogSetting("multiseating");
-        string[] formats = ((System.String[])e.Data.GetData(System.Windows.Forms.DataFormats.FileDrop, false));
-        SendFilesAsync(formats);
+        string[] files = ((System.String[])e.Data.GetData(System.Windows.Forms.DataFormats.FileDrop, false));
+        SendFilesAsync(files);
     }
     private static void MessageDialogCheckChanged(bool torf)
     {

@@ -125,9 +125,9 @@ namespace Ixledor.ui.FileTransfer
         private static FT_TransferInformation getTransferInformation(String ip, Guid key)
         {
             Dictionary<Guid, FT_TransferInformation> dict =  getTransferInformation(ip, key.ToString());
-            FT_TransferInformation var;
-            dict.TryGetValue(key, out var);
-            return var;
+            FT_TransferInformation info;
+            dict.TryGetValue(key, out info);
+            return info;
         }
 
         private static Dictionary<Guid, FT_TransferInformation> getTransferInformation(String ip)
