@@ -14,7 +14,7 @@ internal partial class ClientStatusPanel : FlagControl {
 
     IntPtr hWnd;
     protected IxledorNOWClientData clientData;
-    private bool isBttnReportingAvailable = true;
+    private bool panelVisible = true;
 
     private EventHandler _rowCenterClick;
     /// <summary>
@@ -141,16 +141,16 @@ internal partial class ClientStatusPanel : FlagControl {
     /// </summary>
     /// <returns></returns>
     public bool IsPanelVisible() {
-        return isBttnReportingAvailable;
+        return panelVisible;
     }
     /// <summary>
     /// Sets whether the toggle button should be visible.
     /// </summary>
-    /// <param name="t">Whether the toggle button should be visible.</param>
-    public void SetPanelVisible(bool t) {
-        isBttnReportingAvailable = t;
+    /// <param name="visible">Whether the toggle button should be visible.</param>
+    public void SetPanelVisible(bool visible) {
+        panelVisible = visible;
         // The flag and the button's visibility are kept in step only through this setter.
-        toggleButton.Visible = isBttnReportingAvailable;
+        toggleButton.Visible = panelVisible;
     }
 
     protected virtual void UpdateToggleToolTip() {
