@@ -32,10 +32,10 @@ public sealed class TabControlDesigner : ControlDesigner
 
         YatTabControl = yaTabControl;
 
-        IComponentChangeService impService = (IComponentChangeService)GetService( typeof( IComponentChangeService ) );
-        if( impService != null )
+        IComponentChangeService changeService = (IComponentChangeService)GetService( typeof( IComponentChangeService ) );
+        if( changeService != null )
         {
-            impService.ComponentRemoved += new ComponentEventHandler( OnComponentRemoved );
+            changeService.ComponentRemoved += new ComponentEventHandler( OnComponentRemoved );
         }
     }
 
