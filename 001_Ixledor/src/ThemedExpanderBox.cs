@@ -1,4 +1,3 @@
-using System.Windows.Forms;
 using Ixledor.UiElements;
 using Ixledor.Branding;
 
@@ -16,13 +15,13 @@ internal sealed class ThemedExpanderBox : CollapsibleBox {
             this.bttnExpander.RestImage = t.ListExpandDefault;
             this.bttnExpander.PressedImage = t.ListExpandDown;
             this.bttnExpander.HoverImage = t.ListExpandOver;
-            ((PictureBox)bttnExpander).Image = t.ListExpandDefault;
+            this.bttnExpander.Image = t.ListExpandDefault;
             return;
         }
         Theme v = ThemeProvider.GetTheme();
         this.bttnExpander.RestImage = v.ListCollapseDefault;
         this.bttnExpander.PressedImage = v.ListCollapseDown;
         this.bttnExpander.HoverImage = v.ListCollapseOver;
-        ((PictureBox)bttnExpander).Image = v.ListCollapseDefault;
+        this.bttnExpander.Image = v.ListCollapseDefault;
     }
 }
