@@ -9,8 +9,8 @@ internal sealed class ThemedExpanderBox : CollapsibleBox {
     /// True sets the expand images, false the collapse images; Image is set too so the new picture
     /// shows at once instead of waiting for the next hover or press.
     /// </summary>
-    protected override void setExpanderImages(bool e) {
-        if (e) {
+    protected override void setExpanderImages(bool open) {
+        if (open) {
             Theme t = ThemeProvider.GetTheme();
             this.bttnExpander.RestImage = t.ListExpandDefault;
             this.bttnExpander.PressedImage = t.ListExpandDown;
