@@ -71,11 +71,11 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
     /// <summary>
     /// Observers are notified only when the setting actually changes.
     /// </summary>
-    public static void SetInteractionEnabled(bool torf)
+    public static void SetInteractionEnabled(bool enabled)
     {
-        if (torf != showDevelopmentTools)
+        if (enabled != showDevelopmentTools)
         {
-            showDevelopmentTools = torf;
+            showDevelopmentTools = enabled;
             ClientManager.NotifyObservers();
         }
     }
@@ -84,9 +84,9 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
         return showDevelopmentTools;
     }
 
-    public void SuppressStatus(bool yorn)
+    public void SuppressStatus(bool suppress)
     {
-        statusSuppressed = yorn;
+        statusSuppressed = suppress;
         updateClientNameLabel();
     }
 
@@ -1362,9 +1362,9 @@ internal sealed partial class DeviceListItem : ClientStatusPanel, IComparable
         string[] files = ((System.String[])e.Data.GetData(System.Windows.Forms.DataFormats.FileDrop, false));
         SendFilesAsync(files);
     }
-    private static void MessageDialogCheckChanged(bool torf)
+    private static void MessageDialogCheckChanged(bool isChecked)
     {
-        Telemetry.uiActionClick("Item Drop Compatibility Mode Message", torf);
+        Telemetry.uiActionClick("Item Drop Compatibility Mode Message", isChecked);
     }
     private void sendCOMShowFileRequirements(object sender, System.Windows.Forms.DragEventArgs e)
     {
