@@ -300,23 +300,24 @@ internal sealed class HotspotSettingsPanel : UserControl
         {
             if (data.upstreamSettings != null)
             {
-                for (int d = 0; d < data.upstreamSettings.Length; d++)
+                for (int i = 0; i < data.upstreamSettings.Length; i++)
                 {
-                    for (int e = 0; e < settings.Length; e++)
+                    for (int j = 0; j < settings.Length; j++)
                     {
-                        PluginSettingCollection f = data.upstreamSettings[d];
-                        PluginSettingCollection g = settings[e];
-                        if (Comparators.CompareGuidStrings(f.guid, g.guid))
+                        PluginSettingCollection target = data.upstreamSettings[i];
+                        PluginSettingCollection saved = settings[j];
+                        if (Comparators.CompareGuidStrings(target.guid, saved.guid))
                         {
-                            // The keys are copied first. If g and f are the same collection,
-                            // writing f.settings while enumerating g's Keys would throw.
-                            string[] h = new string[g.settings.Keys.Count];
-                            g.settings.Keys.CopyTo(h, 0);
-                            foreach (string i in h)
+                            // The keys are copied first. If saved and target are the same
+                            // collection, writing target.settings while enumerating saved's Keys
+                            // would throw.
+                            string[] keys = new string[saved.settings.Keys.Count];
+                            saved.settings.Keys.CopyTo(keys, 0);
+                            foreach (string key in keys)
                             {
-                                if (f.settings.ContainsKey(i))
+                                if (target.settings.ContainsKey(key))
                                 {
-                                    f.settings[i] = g.settings[i];
+                                    target.settings[key] = saved.settings[key];
                                     changed = true;
                                 }
                             }
@@ -325,29 +326,29 @@ internal sealed class HotspotSettingsPanel : UserControl
                 }
             }
         }
-        catch (Exception j)
+        catch (Exception ex)
         {
-            log.Error(StringDecoder.GetString(-892110737), j);
+            log.Error(StringDecoder.GetString(-892110737), ex);
         }
         try
         {
             if (data.downstreamSettings != null)
             {
-                for (int k = 0; k < data.downstreamSettings.Length; k++)
+                for (int i = 0; i < data.downstreamSettings.Length; i++)
                 {
-                    for (int l = 0; l < settings.Length; l++)
+                    for (int j = 0; j < settings.Length; j++)
                     {
-                        PluginSettingCollection m = data.downstreamSettings[k];
-                        PluginSettingCollection n = settings[l];
-                        if (Comparators.CompareGuidStrings(m.guid, n.guid))
+                        PluginSettingCollection target = data.downstreamSettings[i];
+                        PluginSettingCollection saved = settings[j];
+                        if (Comparators.CompareGuidStrings(target.guid, saved.guid))
                         {
-                            string[] o = new string[n.settings.Keys.Count];
-                            n.settings.Keys.CopyTo(o, 0);
-                            foreach (string p in o)
+                            string[] keys = new string[saved.settings.Keys.Count];
+                            saved.settings.Keys.CopyTo(keys, 0);
+                            foreach (string key in keys)
                             {
-                                if (m.settings.ContainsKey(p))
+                                if (target.settings.ContainsKey(key))
                                 {
-                                    m.settings[p] = n.settings[p];
+                                    target.settings[key] = saved.settings[key];
                                     changed = true;
                                 }
                             }
@@ -356,9 +357,9 @@ internal sealed class HotspotSettingsPanel : UserControl
                 }
             }
         }
-        catch (Exception q)
+        catch (Exception ex)
         {
-            log.Error(StringDecoder.GetString(-892110737), q);
+            log.Error(StringDecoder.GetString(-892110737), ex);
         }
         return changed;
     }
