@@ -913,12 +913,12 @@ internal sealed class HotspotSettingsPanel : UserControl
                 }
                 ClientManager.GetInstance().SetState(ixledorWCFClient.GetStatus());
             }
-            catch (Exception obj)
+            catch (Exception ex)
             {
                 Errors errorObj = new Errors();
                 errorObj.errorText = StringDecoder.GetString(-892141508);
                 errorObj.errorCode = 3473940482u;
-                Exceptions.ShowErrorForException(errorObj, StringDecoder.GetString(-892091647), log, obj);
+                Exceptions.ShowErrorForException(errorObj, StringDecoder.GetString(-892091647), log, ex);
                 ClientManager.GetInstance().RefreshStatus();
                 // On failure the state goes back to where the user started: Stopped after a failed
                 // start, otherwise Started.
@@ -934,9 +934,9 @@ internal sealed class HotspotSettingsPanel : UserControl
                 {
                     ClientManager.SetBusy(false);
                 }
-                catch (Exception obj2)
+                catch (Exception busyEx)
                 {
-                    log.Error(StringDecoder.GetString(-892141341), obj2);
+                    log.Error(StringDecoder.GetString(-892141341), busyEx);
                 }
             }
         }
@@ -989,19 +989,19 @@ internal sealed class HotspotSettingsPanel : UserControl
                 // two adapters.
                 this.PopulateAccessPointList(hotspotSettings.currentAPGuid, interfaces);
             }
-            catch (Exception obj)
+            catch (Exception ex)
             {
-                log.Error(StringDecoder.GetString(-892141430), obj);
-                throw obj;
+                log.Error(StringDecoder.GetString(-892141430), ex);
+                throw ex;
             }
             try
             {
                 this.PopulateInternetList(hotspotSettings.internetGuid, interfaces);
             }
-            catch (Exception obj2)
+            catch (Exception ex)
             {
-                log.Error(StringDecoder.GetString(-892141399), obj2);
-                throw obj2;
+                log.Error(StringDecoder.GetString(-892141399), ex);
+                throw ex;
             }
             this.PopulateSharingModes();
             string text;
@@ -1115,9 +1115,9 @@ internal sealed class HotspotSettingsPanel : UserControl
                 this.ValidateAll(out text);
                 ClientManager.GetInstance().RefreshStatus();
             }
-            catch (Exception obj2)
+            catch (Exception ex)
             {
-                log.Error(StringDecoder.GetString(-892140762), obj2);
+                log.Error(StringDecoder.GetString(-892140762), ex);
             }
         }
     }
@@ -1441,9 +1441,9 @@ internal sealed class HotspotSettingsPanel : UserControl
                     this.SelectSettings(selected);
                 }
             }
-            catch (Exception obj3)
+            catch (Exception ex)
             {
-                log.Error(StringDecoder.GetString(-892139260), obj3);
+                log.Error(StringDecoder.GetString(-892139260), ex);
             }
         }
         finally
