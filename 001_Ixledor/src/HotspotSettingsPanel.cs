@@ -579,8 +579,8 @@ internal sealed class HotspotSettingsPanel : UserControl
                 MessageBox.Show(StringDecoder.GetString(-892110259));
                 return;
             }
-            int num = Commands.ExecuteCommand(StringDecoder.GetString(-892110209), Directories.Install);
-            if (num != 0)
+            int exitCode = Commands.ExecuteCommand(StringDecoder.GetString(-892110209), Directories.Install);
+            if (exitCode != 0)
             {
                 Errors errorObj = new Errors();
                 errorObj.errorCode = 3473940481u;
@@ -1082,8 +1082,8 @@ internal sealed class HotspotSettingsPanel : UserControl
                 {
                     return;
                 }
-                bool flag = false;
-                int num = 0;
+                bool found = false;
+                int index = 0;
                 foreach (ImagedComboBoxItem imagedComboBoxItem in sharingModeComboBox.Items)
                 {
                     if (imagedComboBoxItem != null && imagedComboBoxItem.Tag is SharingMode)
@@ -1091,13 +1091,13 @@ internal sealed class HotspotSettingsPanel : UserControl
                         SharingMode sharingMode = (SharingMode)imagedComboBoxItem.Tag;
                         if (sharingMode.enc == EncryptionMethod.WPA2 && sharingMode.mode == SharingType.AP)
                         {
-                            sharingModeComboBox.SelectedIndex = num;
-                            flag = true;
+                            sharingModeComboBox.SelectedIndex = index;
+                            found = true;
                         }
-                        num++;
+                        index++;
                     }
                 }
-                if (!flag)
+                if (!found)
                 {
                     Errors errorObj = new Errors();
                     errorObj.errorCode = 3473944578u;
@@ -1370,8 +1370,8 @@ internal sealed class HotspotSettingsPanel : UserControl
             {
                 return;
             }
-            bool flag = false;
-            int num = 0;
+            bool found = false;
+            int index = 0;
             foreach (ImagedComboBoxItem imagedComboBoxItem in sharingModeComboBox.Items)
             {
                 if (imagedComboBoxItem != null && imagedComboBoxItem.Tag is SharingMode)
@@ -1381,13 +1381,13 @@ internal sealed class HotspotSettingsPanel : UserControl
                     // last one is selected.
                     if (sharingMode.enc == EncryptionMethod.WPA2 && sharingMode.mode == SharingType.AP)
                     {
-                        sharingModeComboBox.SelectedIndex = num;
-                        flag = true;
+                        sharingModeComboBox.SelectedIndex = index;
+                        found = true;
                     }
-                    num++;
+                    index++;
                 }
             }
-            if (!flag)
+            if (!found)
             {
                 Errors errorObj = new Errors();
                 errorObj.errorCode = 3473944578u;
@@ -2237,12 +2237,12 @@ internal sealed class HotspotSettingsPanel : UserControl
     /// </summary>
     private bool ValidateAll(out string reason)
     {
-        bool flag = false;
+        bool failed = false;
         reason = string.Empty;
         string text = string.Empty;
-        // The validators only ever set flag to true and never reset it. After all five calls it is
-        // true if any one of them failed.
-        this.ValidateSsidInput(ref flag, ref text);
+        // The validators only ever set failed to true and never reset it. After all five calls it
+        // is true if any one of them failed.
+        this.ValidateSsidInput(ref failed, ref text);
         if (!text.Equals(string.Empty))
         {
             reason = reason + text + StringDecoder.GetString(-892081362);
@@ -2251,30 +2251,30 @@ internal sealed class HotspotSettingsPanel : UserControl
         // when its field passes. The text must therefore be cleared before each call, or one
         // field's message would appear on the next field.
         text = string.Empty;
-        this.ValidatePasswordInput(ref flag, ref text);
+        this.ValidatePasswordInput(ref failed, ref text);
         if (!text.Equals(string.Empty))
         {
             reason = reason + text + StringDecoder.GetString(-892081362);
         }
         text = string.Empty;
-        this.ValidateAccessPoint(ref flag, ref text);
+        this.ValidateAccessPoint(ref failed, ref text);
         if (!text.Equals(string.Empty))
         {
             reason = reason + text + StringDecoder.GetString(-892081362);
         }
         text = string.Empty;
-        this.ValidateSharingMode(ref flag, ref text);
+        this.ValidateSharingMode(ref failed, ref text);
         if (!text.Equals(string.Empty))
         {
             reason = reason + text + StringDecoder.GetString(-892081362);
         }
         text = string.Empty;
-        this.ValidateInternet(ref flag, ref text);
+        this.ValidateInternet(ref failed, ref text);
         if (!text.Equals(string.Empty))
         {
             reason = reason + text + StringDecoder.GetString(-892081362);
         }
-        return !flag;
+        return !failed;
     }
     /// <summary>
     /// Checks the internet source and updates its error label, error box and warning box. Checks
@@ -2372,7 +2372,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                 if (iData.upstreamSettings.Length > 0)
                 {
                     string message = internetLabel.Text + StringDecoder.GetString(-892137163);
-                    bool flag = false;
+                    bool invalid = false;
                     foreach (PluginSettingCollection pluginSettingCollection in iData.upstreamSettings)
                     {
                         foreach (string current in pluginSettingCollection.settings.Keys)
@@ -2383,14 +2383,14 @@ internal sealed class HotspotSettingsPanel : UserControl
                                 string text = pluginSetting.Validation.IsValid(pluginSetting.Value);
                                 if (text != null)
                                 {
-                                    flag = true;
+                                    invalid = true;
                                     str = StringDecoder.GetString(-892137006);
                                     message = message + StringDecoder.GetString(-892136974) + pluginSetting.Name + StringDecoder.GetString(-892137087) + text;
                                 }
                             }
                         }
                     }
-                    if (flag)
+                    if (invalid)
                     {
                         throw new Exception(message);
                     }
@@ -2556,7 +2556,7 @@ internal sealed class HotspotSettingsPanel : UserControl
             if (iData.downstreamSettings.Length > 0)
             {
                 string message = accessPointLabel.Text + StringDecoder.GetString(-892137163);
-                bool flag2 = false;
+                bool invalid = false;
                 foreach (PluginSettingCollection pluginSettingCollection in iData.downstreamSettings)
                 {
                     foreach (string current in pluginSettingCollection.settings.Keys)
@@ -2567,7 +2567,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                             string text3 = pluginSetting.Validation.IsValid(pluginSetting.Value);
                             if (text3 != null)
                             {
-                                flag2 = true;
+                                invalid = true;
                                 // Each later finding overwrites str, so the short label shows the
                                 // last one. The warning box keeps whatever an earlier step set.
                                 str = StringDecoder.GetString(-892137006);
@@ -2576,7 +2576,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                         }
                     }
                 }
-                if (flag2)
+                if (invalid)
                 {
                     throw new Exception(message);
                 }
@@ -2782,10 +2782,10 @@ internal sealed class HotspotSettingsPanel : UserControl
     {
         try
         {
-            bool flag = true;
+            bool hasError = true;
             string inreason = string.Empty;
-            this.ValidateInternet(ref flag, ref inreason);
-            if (!flag)
+            this.ValidateInternet(ref hasError, ref inreason);
+            if (!hasError)
             {
                 internetLabel.Visible = true;
                 internetComboBox.Visible = true;
@@ -2806,16 +2806,16 @@ internal sealed class HotspotSettingsPanel : UserControl
     {
         try
         {
-            bool flag = true;
+            bool hasError = true;
             string inreason = string.Empty;
-            this.ValidateSharingMode(ref flag, ref inreason);
-            if (!flag)
+            this.ValidateSharingMode(ref hasError, ref inreason);
+            if (!hasError)
             {
                 sharingModeLabel.Visible = true;
                 sharingModeComboBox.Visible = true;
             }
             inreason = String.Empty;
-            this.ValidateSsidInput(ref flag, ref inreason);
+            this.ValidateSsidInput(ref hasError, ref inreason);
             this.UpdatePasswordToolTips();
             this.UpdateSsidToolTips();
             this.UpdatePendingState();
@@ -2834,14 +2834,14 @@ internal sealed class HotspotSettingsPanel : UserControl
     {
         try
         {
-            bool flag = true;
+            bool hasError = true;
             string inreason = string.Empty;
-            ValidatePasswordInput(ref flag, ref inreason);
+            ValidatePasswordInput(ref hasError, ref inreason);
             // Cleared for the same reason as in ValidateAll. ValidateSsidInput always writes
             // inreason into the SSID error box, so the password message would otherwise show
             // there.
             inreason = String.Empty;
-            ValidateSsidInput(ref flag, ref inreason);
+            ValidateSsidInput(ref hasError, ref inreason);
             UpdatePendingState();
         }
         catch (Exception e)
@@ -3119,7 +3119,7 @@ internal sealed class HotspotSettingsPanel : UserControl
     /// </summary>
     private void UpdateInternetSettingsButton()
     {
-        bool flag = false;
+        bool hasSettings = false;
         if (internetComboBox.SelectedItem != null)
         {
             ImagedComboBoxItem imagedComboBoxItem = internetComboBox.SelectedItem;
@@ -3128,19 +3128,19 @@ internal sealed class HotspotSettingsPanel : UserControl
                 InterfaceData interfaceData = (InterfaceData)imagedComboBoxItem.Tag;
                 if (interfaceData.upstreamSettings.Length > 0)
                 {
-                    flag = true;
+                    hasSettings = true;
                 }
             }
         }
-        internetSettingsButton.Visible = flag;
-        internetSettingsButton.Enabled = flag;
+        internetSettingsButton.Visible = hasSettings;
+        internetSettingsButton.Enabled = hasSettings;
     }
     /// <summary>
     /// Shown only when the selected adapter has downstream plugin settings.
     /// </summary>
     private void UpdateAccessPointSettingsButton()
     {
-        bool flag = false;
+        bool hasSettings = false;
         if (accessPointComboBox.SelectedItem != null)
         {
             ImagedComboBoxItem imagedComboBoxItem = accessPointComboBox.SelectedItem;
@@ -3149,12 +3149,12 @@ internal sealed class HotspotSettingsPanel : UserControl
                 InterfaceData interfaceData = (InterfaceData)imagedComboBoxItem.Tag;
                 if (interfaceData.downstreamSettings.Length > 0)
                 {
-                    flag = true;
+                    hasSettings = true;
                 }
             }
         }
-        accessPointSettingsButton.Visible = flag;
-        accessPointSettingsButton.Enabled = flag;
+        accessPointSettingsButton.Visible = hasSettings;
+        accessPointSettingsButton.Enabled = hasSettings;
     }
     private void PopulateSharingModes()
     {
@@ -3176,7 +3176,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     sharingModeComboBox.Items.Add(imagedComboBoxItem);
                 }
 
-                int num = 0;
+                int index = 0;
                 foreach (ImagedComboBoxItem cbi2 in sharingModeComboBox.Items)
                 {
                     try
@@ -3188,7 +3188,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                             // encryption match. Otherwise the first mode is selected below.
                             if (sm.mode.Equals(hotspotSettings.currentAPMode.mode) && sm.enc.Equals(hotspotSettings.currentAPMode.enc))
                             {
-                                sharingModeComboBox.SelectedIndex = num;
+                                sharingModeComboBox.SelectedIndex = index;
                                 break;
                             }
                         }
@@ -3197,7 +3197,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     {
                         log.Error(StringDecoder.GetString(-892135115), ex);
                     }
-                    num++;
+                    index++;
                 }
             }
             if (sharingModeComboBox.SelectedItem == null && sharingModeComboBox.Items.Count > 0)
