@@ -165,7 +165,7 @@ internal sealed class HotspotSettingsPanel : UserControl
         advancedLabel.ForeColor = theme.ColorFontDark;
         sharingModeLabel.ForeColor = theme.ColorFontDark;
         accessPointLabel.ForeColor = theme.ColorFontDark;
-        logoPictureBox.Image = (Image)theme.LogoBox;
+        logoPictureBox.Image = theme.LogoBox;
         ssidTextBox.BorderColor = theme.ColorSettingBorder;
         passwordTextBox.BorderColor = theme.ColorSettingBorder;
         internetComboBox.BorderColor = theme.ColorSettingBorder;
@@ -211,7 +211,7 @@ internal sealed class HotspotSettingsPanel : UserControl
     private void OnPasswordEnter(object sender, EventArgs e)
     {
         Console.WriteLine(StringDecoder.GetString(-892110444));
-        ((TextBox)passwordTextBox).PasswordChar = Convert.ToChar(0);
+        passwordTextBox.PasswordChar = Convert.ToChar(0);
     }
     /// <summary>
     /// Masks the text again and re-runs validation on the way out.
@@ -219,7 +219,7 @@ internal sealed class HotspotSettingsPanel : UserControl
     private void OnPasswordLeave(object sender, EventArgs e)
     {
         Console.WriteLine(StringDecoder.GetString(-892110401));
-        ((TextBox)passwordTextBox).PasswordChar = '•';
+        passwordTextBox.PasswordChar = '•';
         OnPasswordTextChanged(sender, e);
     }
     private void OnInternetSettingsClick(object sender, EventArgs e)
@@ -1594,7 +1594,7 @@ internal sealed class HotspotSettingsPanel : UserControl
         scrollPanel.Name = StringDecoder.GetString(-892139042);
         scrollPanel.Size = new Size(304, 372);
         scrollPanel.TabIndex = 12;
-        ((Panel)scrollPanel).TabStop = true;
+        scrollPanel.TabStop = true;
         scrollPanel.MouseEnter += new EventHandler(this.OnMouseEnterControl);
         disconnectedLabel.Dock = DockStyle.Top;
         disconnectedLabel.Font = new Font(StringDecoder.GetString(-892090570), 9f, FontStyle.Regular, GraphicsUnit.Point, byte.MinValue);
@@ -1642,7 +1642,7 @@ internal sealed class HotspotSettingsPanel : UserControl
         passwordTextBox.Margin = new Padding(5, 3, 5, 7);
         passwordTextBox.MaxLength = 63;
         passwordTextBox.Name = StringDecoder.GetString(-892139415);
-        ((TextBox)passwordTextBox).PasswordChar = '•';
+        passwordTextBox.PasswordChar = '•';
         passwordTextBox.Size = new Size(277, 21);
         passwordTextBox.TabIndex = 3;
         passwordTextBox.TextChanged += new EventHandler(this.OnPasswordTextChanged);
@@ -1785,18 +1785,18 @@ internal sealed class HotspotSettingsPanel : UserControl
         upstreamCheckBox.Text = StringDecoder.GetString(-892138664);
         upstreamCheckBox.UseVisualStyleBackColor = true;
         upstreamCheckBox.CheckStateChanged += new EventHandler(this.OnUpstreamCheckChanged);
-        sharingInfoButton.ActiveImage = (Image)CursorProvider.GetHelpImage();
+        sharingInfoButton.ActiveImage = CursorProvider.GetHelpImage();
         sharingInfoButton.Anchor = AnchorStyles.None;
         sharingInfoButton.DisabledImage = null;
-        sharingInfoButton.HoverImage = (Image)CursorProvider.GetHelpHoverImage();
-        sharingInfoButton.Image = (Image)CursorProvider.GetHelpImage();
+        sharingInfoButton.HoverImage = CursorProvider.GetHelpHoverImage();
+        sharingInfoButton.Image = CursorProvider.GetHelpImage();
         sharingInfoButton.Location = new Point(230, 4);
         sharingInfoButton.Margin = new Padding(3, 1, 3, 1);
         sharingInfoButton.MaximumSize = new Size(29, 16);
         sharingInfoButton.MinimumSize = new Size(29, 16);
         sharingInfoButton.Name = StringDecoder.GetString(-892138628);
-        sharingInfoButton.PressedImage = (Image)CursorProvider.GetHelpPressedImage();
-        sharingInfoButton.RestImage = (Image)CursorProvider.GetHelpImage();
+        sharingInfoButton.PressedImage = CursorProvider.GetHelpPressedImage();
+        sharingInfoButton.RestImage = CursorProvider.GetHelpImage();
         sharingInfoButton.Size = new Size(29, 16);
         sharingInfoButton.SizeMode = PictureBoxSizeMode.Zoom;
         sharingInfoButton.TabIndex = 5;
@@ -1804,18 +1804,18 @@ internal sealed class HotspotSettingsPanel : UserControl
         sharingInfoButton.UseNativeDraw = false;
         sharingInfoButton.Visible = false;
         sharingInfoButton.Click += new EventHandler(this.OnSharingInfoClick);
-        sharingHelpButton.ActiveImage = (Image)CursorProvider.GetHelpImage();
+        sharingHelpButton.ActiveImage = CursorProvider.GetHelpImage();
         sharingHelpButton.Anchor = AnchorStyles.None;
         sharingHelpButton.DisabledImage = null;
-        sharingHelpButton.HoverImage = (Image)CursorProvider.GetHelpHoverImage();
-        sharingHelpButton.Image = (Image)CursorProvider.GetHelpImage();
+        sharingHelpButton.HoverImage = CursorProvider.GetHelpHoverImage();
+        sharingHelpButton.Image = CursorProvider.GetHelpImage();
         sharingHelpButton.Location = new Point(230, 28);
         sharingHelpButton.Margin = new Padding(3, 1, 3, 1);
         sharingHelpButton.MaximumSize = new Size(29, 16);
         sharingHelpButton.MinimumSize = new Size(29, 16);
         sharingHelpButton.Name = StringDecoder.GetString(-892138752);
-        sharingHelpButton.PressedImage = (Image)CursorProvider.GetHelpPressedImage();
-        sharingHelpButton.RestImage = (Image)CursorProvider.GetHelpImage();
+        sharingHelpButton.PressedImage = CursorProvider.GetHelpPressedImage();
+        sharingHelpButton.RestImage = CursorProvider.GetHelpImage();
         sharingHelpButton.Size = new Size(29, 16);
         sharingHelpButton.SizeMode = PictureBoxSizeMode.Zoom;
         sharingHelpButton.TabIndex = 6;
@@ -1855,7 +1855,7 @@ internal sealed class HotspotSettingsPanel : UserControl
         sharingModeLabel.TabIndex = 8;
         sharingModeLabel.Text = StringDecoder.GetString(-892138617);
         sharingModeLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-        sharingModeErrorBox.Image = (Image)CursorProvider.GetErrorImage();
+        sharingModeErrorBox.Image = CursorProvider.GetErrorImage();
         sharingModeErrorBox.Location = new Point(91, 0);
         sharingModeErrorBox.Margin = new Padding(0);
         sharingModeErrorBox.Name = StringDecoder.GetString(-892138604);
@@ -1893,7 +1893,7 @@ internal sealed class HotspotSettingsPanel : UserControl
         accessPointLabel.TabIndex = 4;
         accessPointLabel.Text = StringDecoder.GetString(-892138900);
         accessPointLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-        accessPointErrorBox.Image = (Image)CursorProvider.GetErrorImage();
+        accessPointErrorBox.Image = CursorProvider.GetErrorImage();
         accessPointErrorBox.Location = new Point(77, 0);
         accessPointErrorBox.Margin = new Padding(0);
         accessPointErrorBox.Name = StringDecoder.GetString(-892138885);
@@ -1901,7 +1901,7 @@ internal sealed class HotspotSettingsPanel : UserControl
         accessPointErrorBox.TabIndex = 7;
         accessPointErrorBox.TabStop = false;
         accessPointErrorBox.Visible = false;
-        accessPointWarningBox.Image = (Image)CursorProvider.GetWarningImage();
+        accessPointWarningBox.Image = CursorProvider.GetWarningImage();
         accessPointWarningBox.Location = new Point(93, 0);
         accessPointWarningBox.Margin = new Padding(0);
         accessPointWarningBox.Name = StringDecoder.GetString(-892139000);
@@ -1995,7 +1995,7 @@ internal sealed class HotspotSettingsPanel : UserControl
         ssidLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
         ssidLabel.MouseEnter += new EventHandler(this.OnMouseEnterControl);
         ssidErrorBox.Anchor = AnchorStyles.Left;
-        ssidErrorBox.Image = (Image)CursorProvider.GetErrorImage();
+        ssidErrorBox.Image = CursorProvider.GetErrorImage();
         ssidErrorBox.Location = new Point(112, 2);
         ssidErrorBox.Margin = new Padding(0);
         ssidErrorBox.Name = StringDecoder.GetString(-892138765);
@@ -2004,7 +2004,7 @@ internal sealed class HotspotSettingsPanel : UserControl
         ssidErrorBox.TabStop = false;
         ssidErrorBox.Visible = false;
         ssidWarningBox.Anchor = AnchorStyles.Left;
-        ssidWarningBox.Image = (Image)CursorProvider.GetWarningImage();
+        ssidWarningBox.Image = CursorProvider.GetWarningImage();
         ssidWarningBox.Location = new Point(128, 2);
         ssidWarningBox.Margin = new Padding(0);
         ssidWarningBox.Name = StringDecoder.GetString(-892138877);
@@ -2044,7 +2044,7 @@ internal sealed class HotspotSettingsPanel : UserControl
         passwordLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
         passwordLabel.MouseEnter += new EventHandler(this.OnMouseEnterControl);
         passwordErrorBox.Anchor = AnchorStyles.Left;
-        passwordErrorBox.Image = (Image)CursorProvider.GetErrorImage();
+        passwordErrorBox.Image = CursorProvider.GetErrorImage();
         passwordErrorBox.Location = new Point(82, 2);
         passwordErrorBox.Margin = new Padding(0);
         passwordErrorBox.Name = StringDecoder.GetString(-892138175);
@@ -2114,7 +2114,7 @@ internal sealed class HotspotSettingsPanel : UserControl
         internetStatusPanel.Size = new Size(38, 16);
         internetStatusPanel.TabIndex = 14;
         internetStatusPanel.WrapContents = false;
-        internetErrorBox.Image = (Image)CursorProvider.GetErrorImage();
+        internetErrorBox.Image = CursorProvider.GetErrorImage();
         internetErrorBox.Location = new Point(0, 0);
         internetErrorBox.Margin = new Padding(0);
         internetErrorBox.Name = StringDecoder.GetString(-892138088);
@@ -2122,7 +2122,7 @@ internal sealed class HotspotSettingsPanel : UserControl
         internetErrorBox.TabIndex = 6;
         internetErrorBox.TabStop = false;
         internetErrorBox.Visible = false;
-        internetWarningBox.Image = (Image)CursorProvider.GetWarningImage();
+        internetWarningBox.Image = CursorProvider.GetWarningImage();
         internetWarningBox.Location = new Point(16, 0);
         internetWarningBox.Margin = new Padding(0);
         internetWarningBox.Name = StringDecoder.GetString(-892138075);
@@ -2963,7 +2963,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                 }
             }
             Graphics graphics = internetComboBox.CreateGraphics();
-            float maxWidth = (float)internetComboBox.Width;
+            float maxWidth = internetComboBox.Width;
             foreach (InterfaceData data in list)
             {
                 if (data != null)
@@ -3362,7 +3362,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                 }
             }
             Graphics graphics = accessPointComboBox.CreateGraphics();
-            float maxWidth = (float)accessPointComboBox.Width;
+            float maxWidth = accessPointComboBox.Width;
             foreach (InterfaceData data in list)
             {
                 if (data != null && data.SupportedModes.Length != 0)
