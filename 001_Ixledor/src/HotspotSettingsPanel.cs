@@ -461,10 +461,10 @@ internal sealed class HotspotSettingsPanel : UserControl
         {
             if (sharingModeComboBox.SelectedItem != null)
             {
-                ImagedComboBoxItem both = sharingModeComboBox.SelectedItem;
-                if (both.Tag is SharingMode)
+                ImagedComboBoxItem item = sharingModeComboBox.SelectedItem;
+                if (item.Tag is SharingMode)
                 {
-                    SharingMode shmode = (SharingMode)both.Tag;
+                    SharingMode shmode = (SharingMode)item.Tag;
                     // A change in either the sharing type or the encryption counts as a pending
                     // change.
                     if (
@@ -488,14 +488,14 @@ internal sealed class HotspotSettingsPanel : UserControl
         {
             if (internetComboBox.SelectedItem != null)
             {
-                ImagedComboBoxItem both = internetComboBox.SelectedItem;
+                ImagedComboBoxItem item = internetComboBox.SelectedItem;
 
                 // Both fixed entries have a null Tag, so they are told apart by their text. Each
                 // one maps to its own fixed internetGuid value.
-                if (both.Tag == null)
+                if (item.Tag == null)
                 {
                     if (
-                        this.IsAutoInternetItem(both.Text.ToString())
+                        this.IsAutoInternetItem(item.Text.ToString())
                         && !hotspotSettings.internetGuid.Equals(StringDecoder.GetString(-892108668))
                         )
                     {
@@ -504,7 +504,7 @@ internal sealed class HotspotSettingsPanel : UserControl
 
                     }
                     if (
-                        both.Text.ToString().Equals(StringDecoder.GetString(-892096176))
+                        item.Text.ToString().Equals(StringDecoder.GetString(-892096176))
                         && !hotspotSettings.internetGuid.Equals(StringDecoder.GetString(-892108657))
                         )
                     {
@@ -512,9 +512,9 @@ internal sealed class HotspotSettingsPanel : UserControl
                         hasChanged = true;
                     }
                 }
-                else if (both.Tag is InterfaceData)
+                else if (item.Tag is InterfaceData)
                 {
-                    InterfaceData iData = (InterfaceData)both.Tag;
+                    InterfaceData iData = (InterfaceData)item.Tag;
 
                     if (!iData.Guid.Equals(hotspotSettings.internetGuid))
                     {
@@ -3634,10 +3634,10 @@ internal sealed class HotspotSettingsPanel : UserControl
     /// The shield is drawn only with FlatStyle.System. Reading Handle creates the window if needed.
     /// A non-zero lParam shows the shield, and zero hides it.
     /// </summary>
-    public static void SetShieldButton(Button b, bool showShield)
+    public static void SetShieldButton(Button button, bool showShield)
     {
-        b.FlatStyle = FlatStyle.System;
-        SendMessage(b.Handle, BcmSetShield, 0u, showShield ? 0xFFFFFFFFu : 0u);
+        button.FlatStyle = FlatStyle.System;
+        SendMessage(button.Handle, BcmSetShield, 0u, showShield ? 0xFFFFFFFFu : 0u);
     }
     /// <summary>
     /// Checks the current token. Under UAC an administrator's filtered token is not in the role, so
@@ -3655,7 +3655,7 @@ internal sealed class HotspotSettingsPanel : UserControl
     /// </summary>
     private void UpdateSsidEnabled()
     {
-        bool b = true;
+        bool enable = true;
         try
         {
             if (sharingModeComboBox.SelectedItem == null)
@@ -3674,14 +3674,14 @@ internal sealed class HotspotSettingsPanel : UserControl
             SharingMode sharingMode = (SharingMode)imagedComboBoxItem.Tag;
             if (sharingMode.mode == SharingType.ETHER)
             {
-                b = false;
+                enable = false;
             }
         }
         catch (Exception)
         {
         }
 
-        if (!b)
+        if (!enable)
         {
             ssidTextBox.Enabled = false;
             return;
@@ -3694,7 +3694,7 @@ internal sealed class HotspotSettingsPanel : UserControl
     /// </summary>
     private void UpdatePasswordEnabled()
     {
-        bool b = true;
+        bool enable = true;
         try
         {
             if (sharingModeComboBox.SelectedItem == null)
@@ -3713,13 +3713,13 @@ internal sealed class HotspotSettingsPanel : UserControl
             SharingMode sharingMode = (SharingMode)imagedComboBoxItem.Tag;
             if (sharingMode.enc == EncryptionMethod.NONE)
             {
-                b = false;
+                enable = false;
             }
         }
         catch (Exception)
         {
         }
-        if (!b)
+        if (!enable)
         {
             Console.WriteLine(StringDecoder.GetString(-892134347));
             passwordTextBox.Enabled = false;
