@@ -845,11 +845,11 @@ internal sealed class HotspotSettingsPanel : UserControl
         if (registryKey != null)
         {
             string[] valueNames = registryKey.GetValueNames();
-            foreach (string text in valueNames)
+            foreach (string valueName in valueNames)
             {
-                if (text.Contains(StringDecoder.GetString(-892141103)))
+                if (valueName.Contains(StringDecoder.GetString(-892141103)))
                 {
-                    string value = (string)registryKey.GetValue(text);
+                    string value = (string)registryKey.GetValue(valueName);
                     if (value.Contains(StringDecoder.GetString(-892141088)))
                     {
                         Exceptions.ShowWarning(log, StringDecoder.GetString(-892141068), StringDecoder.GetString(-892141546));
@@ -1165,19 +1165,19 @@ internal sealed class HotspotSettingsPanel : UserControl
         interfaces = new InterfaceData[0];
         if (!LicenseManager.GetInstance().IsEditionAllowed(4))
         {
-            string text = StringDecoder.GetString(-892140752);
+            string extension = StringDecoder.GetString(-892140752);
             // The theme extension is used only when it has 5 or more characters, and it always
             // ends in '-'. Example: "hotsp" becomes "hotsp-", while a 4-character value falls back
             // to the default text.
             if (!String.IsNullOrEmpty(ThemeProvider.GetTheme().SsidExtension) && ThemeProvider.GetTheme().SsidExtension.Length >= 5)
             {
-                text = ThemeProvider.GetTheme().SsidExtension;
-                if (text[text.Length - 1] != '-')
+                extension = ThemeProvider.GetTheme().SsidExtension;
+                if (extension[extension.Length - 1] != '-')
                 {
-                    text += '-';
+                    extension += '-';
                 }
             }
-            ssidTextBox.SetExtension(text);
+            ssidTextBox.SetExtension(extension);
             ssidTextBox.SetPrepend(true);
         }
         toolTip.SetToolTip(actionButton, StringDecoder.GetString(-892140578));
@@ -2380,12 +2380,12 @@ internal sealed class HotspotSettingsPanel : UserControl
                             PluginSetting pluginSetting = pluginSettingCollection.settings[current];
                             if (pluginSetting != null && pluginSetting.Validation != null)
                             {
-                                string text = pluginSetting.Validation.IsValid(pluginSetting.Value);
-                                if (text != null)
+                                string validationError = pluginSetting.Validation.IsValid(pluginSetting.Value);
+                                if (validationError != null)
                                 {
                                     invalid = true;
                                     str = StringDecoder.GetString(-892137006);
-                                    message = message + StringDecoder.GetString(-892136974) + pluginSetting.Name + StringDecoder.GetString(-892137087) + text;
+                                    message = message + StringDecoder.GetString(-892136974) + pluginSetting.Name + StringDecoder.GetString(-892137087) + validationError;
                                 }
                             }
                         }
@@ -2564,14 +2564,14 @@ internal sealed class HotspotSettingsPanel : UserControl
                         PluginSetting pluginSetting = pluginSettingCollection.settings[current];
                         if (pluginSetting != null && pluginSetting.Validation != null)
                         {
-                            string text3 = pluginSetting.Validation.IsValid(pluginSetting.Value);
-                            if (text3 != null)
+                            string validationError = pluginSetting.Validation.IsValid(pluginSetting.Value);
+                            if (validationError != null)
                             {
                                 invalid = true;
                                 // Each later finding overwrites str, so the short label shows the
                                 // last one. The warning box keeps whatever an earlier step set.
                                 str = StringDecoder.GetString(-892137006);
-                                message = message + StringDecoder.GetString(-892136974) + pluginSetting.Name + StringDecoder.GetString(-892136473) + text3;
+                                message = message + StringDecoder.GetString(-892136974) + pluginSetting.Name + StringDecoder.GetString(-892136473) + validationError;
                             }
                         }
                     }
