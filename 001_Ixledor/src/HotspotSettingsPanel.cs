@@ -693,12 +693,12 @@ internal sealed class HotspotSettingsPanel : UserControl
                             hotspotSettings.internet = true;
                         }
                     }
-                    catch (Exception ex2)
+                    catch (Exception ex)
                     {
                         Errors errorObj5 = new Errors();
                         errorObj5.errorCode = 3473932291u;
                         errorObj5.errorText = StringDecoder.GetString(-892109795);
-                        Exceptions.ShowErrorForException(errorObj5, StringDecoder.GetString(-892091647), log, ex2);
+                        Exceptions.ShowErrorForException(errorObj5, StringDecoder.GetString(-892091647), log, ex);
                         ClientManager.GetInstance().RefreshStatus();
                     }
                     try
@@ -707,21 +707,21 @@ internal sealed class HotspotSettingsPanel : UserControl
                         SharingMode currentAPMode = (SharingMode)imagedComboBoxItem3.Tag;
                         hotspotSettings.currentAPMode = currentAPMode;
                     }
-                    catch (Exception ex3)
+                    catch (Exception ex)
                     {
                         Errors errorObj6 = new Errors();
                         errorObj6.errorCode = 3473932292u;
                         errorObj6.errorText = StringDecoder.GetString(-892109765);
-                        Exceptions.ShowErrorForException(errorObj6, StringDecoder.GetString(-892091647), log, ex3);
+                        Exceptions.ShowErrorForException(errorObj6, StringDecoder.GetString(-892091647), log, ex);
                         ClientManager.GetInstance().RefreshStatus();
                     }
                 }
-                catch (Exception ex4)
+                catch (Exception ex)
                 {
                     Errors errorObj7 = new Errors();
                     errorObj7.errorCode = 3473932288u;
                     errorObj7.errorText = StringDecoder.GetString(-892109601);
-                    Exceptions.ShowErrorForException(errorObj7, StringDecoder.GetString(-892091647), log, ex4);
+                    Exceptions.ShowErrorForException(errorObj7, StringDecoder.GetString(-892091647), log, ex);
                     ClientManager.GetInstance().RefreshStatus();
                 }
             }
@@ -730,9 +730,9 @@ internal sealed class HotspotSettingsPanel : UserControl
             Thread thread = new Thread(new ThreadStart(this.ConfirmAndToggleHotspot));
             thread.Start();
         }
-        catch (Exception ex5)
+        catch (Exception ex)
         {
-            log.Error(StringDecoder.GetString(-892109574), ex5);
+            log.Error(StringDecoder.GetString(-892109574), ex);
             ClientManager.SetBusy(false);
         }
     }
@@ -2338,9 +2338,9 @@ internal sealed class HotspotSettingsPanel : UserControl
                     internetReachable = true;
                     if (InterfaceHelpers.IsWireless(iData.Guid, ClientManager.GetInstance().LastStatus.interfaceList))
                     {
-                        string urlModifier2 = ThemeProvider.GetTheme().URLModifier;
-                        string url2 = StringDecoder.GetString(-892091961) + Props.webSub + StringDecoder.GetString(-892091943) + Props.baseUrl + StringDecoder.GetString(-892137779) + (String.IsNullOrEmpty(urlModifier2) ? string.Empty : StringDecoder.GetString(-892092020) + urlModifier2);
-                        internetWarningBox.SetError(StringDecoder.GetString(-892137773), url2);
+                        string urlModifier = ThemeProvider.GetTheme().URLModifier;
+                        string url = StringDecoder.GetString(-892091961) + Props.webSub + StringDecoder.GetString(-892091943) + Props.baseUrl + StringDecoder.GetString(-892137779) + (String.IsNullOrEmpty(urlModifier) ? string.Empty : StringDecoder.GetString(-892092020) + urlModifier);
+                        internetWarningBox.SetError(StringDecoder.GetString(-892137773), url);
                         str = StringDecoder.GetString(-892137795);
                         color = SystemColors.WindowText;
                     }
@@ -2545,9 +2545,9 @@ internal sealed class HotspotSettingsPanel : UserControl
                     // warns.
                     if (wirelessInterfaceInformation.Channel > 30)
                     {
-                        string urlModifier2 = ThemeProvider.GetTheme().URLModifier;
-                        string url2 = StringDecoder.GetString(-892091961) + Props.webSub + StringDecoder.GetString(-892091943) + Props.baseUrl + StringDecoder.GetString(-892136701) + (String.IsNullOrEmpty(urlModifier2) ? string.Empty : StringDecoder.GetString(-892092020) + urlModifier2);
-                        accessPointWarningBox.SetError(StringDecoder.GetString(-892136687), url2);
+                        string urlModifier = ThemeProvider.GetTheme().URLModifier;
+                        string url = StringDecoder.GetString(-892091961) + Props.webSub + StringDecoder.GetString(-892091943) + Props.baseUrl + StringDecoder.GetString(-892136701) + (String.IsNullOrEmpty(urlModifier) ? string.Empty : StringDecoder.GetString(-892092020) + urlModifier);
+                        accessPointWarningBox.SetError(StringDecoder.GetString(-892136687), url);
                         color = SystemColors.WindowText;
                         str = StringDecoder.GetString(-892136489);
                     }
@@ -3206,9 +3206,9 @@ internal sealed class HotspotSettingsPanel : UserControl
             }
             this.ShowSharingModeControls();
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            log.Error(StringDecoder.GetString(-892134976), ex2);
+            log.Error(StringDecoder.GetString(-892134976), ex);
         }
         sharingModeComboBox.ResumeLayout();
         this.UpdatePasswordToolTips();
@@ -3256,9 +3256,9 @@ internal sealed class HotspotSettingsPanel : UserControl
                 toolTip.SetToolTip(ssidTextBox, StringDecoder.GetString(-892135001));
             }
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            log.Error(StringDecoder.GetString(-892135298), ex2);
+            log.Error(StringDecoder.GetString(-892135298), ex);
         }
     }
     private void UpdatePasswordToolTips()
@@ -3295,9 +3295,9 @@ internal sealed class HotspotSettingsPanel : UserControl
                 toolTip.SetToolTip(passwordTextBox, StringDecoder.GetString(-892134566));
             }
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            log.Error(StringDecoder.GetString(-892135298), ex2);
+            log.Error(StringDecoder.GetString(-892135298), ex);
         }
     }
     private void PopulateAccessPointList(string guid, InterfaceData[] list)
@@ -3625,9 +3625,9 @@ internal sealed class HotspotSettingsPanel : UserControl
                     break;
             }
         }
-        catch (Exception e2)
+        catch (Exception e)
         {
-            log.Error(StringDecoder.GetString(-892134454), e2);
+            log.Error(StringDecoder.GetString(-892134454), e);
         }
     }
     /// <summary>
