@@ -2711,7 +2711,7 @@ internal sealed class HotspotSettingsPanel : UserControl
             {
                 string text = ssidTextBox.Text;
                 SharingMode sharingMode = null;
-                SharingMode sharingMode2 = null;
+                SharingMode runningMode = null;
                 if (sharingModeComboBox.Items.Count >= 1 && sharingModeComboBox.SelectedItem != null)
                 {
                     ImagedComboBoxItem imagedComboBoxItem = sharingModeComboBox.SelectedItem;
@@ -2720,7 +2720,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                         sharingMode = (SharingMode)imagedComboBoxItem.Tag;
                     }
                 }
-                sharingMode2 = hotspotSettings.currentAPMode;
+                runningMode = hotspotSettings.currentAPMode;
                 if (sharingMode != null && sharingMode.mode == SharingType.ETHER)
                 {
                     return;
@@ -2749,9 +2749,9 @@ internal sealed class HotspotSettingsPanel : UserControl
                 // Applies when both the selected mode and the running mode are ad hoc. Keeping the
                 // same SSID is refused when the encryption changes, or when the encryption stays
                 // the same but the password changes.
-                if (sharingMode != null && sharingMode2 != null && sharingMode.mode == SharingType.ADHOC && sharingMode2.mode == SharingType.ADHOC)
+                if (sharingMode != null && runningMode != null && sharingMode.mode == SharingType.ADHOC && runningMode.mode == SharingType.ADHOC)
                 {
-                    if (sharingMode.enc != sharingMode2.enc)
+                    if (sharingMode.enc != runningMode.enc)
                     {
                         if (text.Equals(hotspotSettings.ssid))
                         {
