@@ -704,8 +704,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                     try
                     {
                         ImagedComboBoxItem imagedComboBoxItem3 = sharingModeComboBox.SelectedItem;
-                        SharingMode currentAPMode = (SharingMode)imagedComboBoxItem3.Tag;
-                        hotspotSettings.currentAPMode = currentAPMode;
+                        hotspotSettings.currentAPMode = (SharingMode)imagedComboBoxItem3.Tag;
                     }
                     catch (Exception ex)
                     {
@@ -3393,8 +3392,7 @@ internal sealed class HotspotSettingsPanel : UserControl
                             newItem.Icon = this.GetInterfaceIcon(data.Type);
                             newItem.Tag = data;
                             accessPointComboBox.Items.Add(newItem);
-                            SizeF sizeF = graphics.MeasureString(data.Name, accessPointComboBox.Font);
-                            float width = sizeF.Width;
+                            float width = graphics.MeasureString(data.Name, accessPointComboBox.Font).Width;
                             if (width > maxWidth)
                             {
                                 maxWidth = width;
