@@ -2922,14 +2922,14 @@ internal sealed class HotspotSettingsPanel : UserControl
         {
             // The items are copied out first so that nothing is removed from the combo box while
             // its collection is being enumerated.
-            ImagedComboBoxItem[] array = new ImagedComboBoxItem[internetComboBox.Items.Count];
-            int num = 0;
+            ImagedComboBoxItem[] itemsCopy = new ImagedComboBoxItem[internetComboBox.Items.Count];
+            int i = 0;
             foreach (ImagedComboBoxItem item in internetComboBox.Items)
             {
-                array[num] = item;
-                num++;
+                itemsCopy[i] = item;
+                i++;
             }
-            foreach (ImagedComboBoxItem existing in array)
+            foreach (ImagedComboBoxItem existing in itemsCopy)
             {
                 bool keep = false;
                 try
@@ -3325,14 +3325,14 @@ internal sealed class HotspotSettingsPanel : UserControl
             }
             // The items are copied out first so that nothing is removed from the combo box while
             // its own collection is being enumerated.
-            ImagedComboBoxItem[] array = new ImagedComboBoxItem[accessPointComboBox.Items.Count];
-            int num = 0;
+            ImagedComboBoxItem[] itemsCopy = new ImagedComboBoxItem[accessPointComboBox.Items.Count];
+            int i = 0;
             foreach (ImagedComboBoxItem item in accessPointComboBox.Items)
             {
-                array[num] = item;
-                num++;
+                itemsCopy[i] = item;
+                i++;
             }
-            foreach (ImagedComboBoxItem existing in array)
+            foreach (ImagedComboBoxItem existing in itemsCopy)
             {
                 bool keep = false;
                 try
