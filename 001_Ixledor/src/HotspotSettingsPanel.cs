@@ -638,10 +638,10 @@ internal sealed class HotspotSettingsPanel : UserControl
                 string inreason = string.Empty;
                 if (!this.ValidateAll(out inreason))
                 {
-                    Errors errorObj3 = new Errors();
-                    errorObj3.errorCode = 3473932288u;
-                    errorObj3.errorText = StringDecoder.GetString(-892109409) + inreason;
-                    Exceptions.ShowError(errorObj3, StringDecoder.GetString(-892109730), log);
+                    Errors errorObj = new Errors();
+                    errorObj.errorCode = 3473932288u;
+                    errorObj.errorText = StringDecoder.GetString(-892109409) + inreason;
+                    Exceptions.ShowError(errorObj, StringDecoder.GetString(-892109730), log);
                     ClientManager.GetInstance().RefreshStatus();
                     // Throwing skips the thread start below, so input that fails validation never
                     // reaches the service.
@@ -661,21 +661,21 @@ internal sealed class HotspotSettingsPanel : UserControl
                     }
                     catch (Exception ex)
                     {
-                        Errors errorObj4 = new Errors();
-                        errorObj4.errorCode = 3473932290u;
-                        errorObj4.errorText = StringDecoder.GetString(-892109721);
-                        Exceptions.ShowErrorForException(errorObj4, StringDecoder.GetString(-892091647), log, ex);
+                        Errors errorObj = new Errors();
+                        errorObj.errorCode = 3473932290u;
+                        errorObj.errorText = StringDecoder.GetString(-892109721);
+                        Exceptions.ShowErrorForException(errorObj, StringDecoder.GetString(-892091647), log, ex);
                         ClientManager.GetInstance().RefreshStatus();
                     }
                     try
                     {
-                        ImagedComboBoxItem imagedComboBoxItem2 = internetComboBox.SelectedItem;
-                        if (imagedComboBoxItem2.Tag == null)
+                        ImagedComboBoxItem imagedComboBoxItem = internetComboBox.SelectedItem;
+                        if (imagedComboBoxItem.Tag == null)
                         {
                             // The fixed entries carry no Tag, so this text test decides between
                             // the automatic entry and no sharing. internet is true only for the
                             // automatic entry.
-                            if (imagedComboBoxItem2.Text.ToString().Contains(StringDecoder.GetString(-892109816)))
+                            if (imagedComboBoxItem.Text.ToString().Contains(StringDecoder.GetString(-892109816)))
                             {
                                 hotspotSettings.internetGuid = StringDecoder.GetString(-892108668);
                                 hotspotSettings.internet = true;
@@ -688,39 +688,39 @@ internal sealed class HotspotSettingsPanel : UserControl
                         }
                         else
                         {
-                            InterfaceData interfaceData2 = (InterfaceData)imagedComboBoxItem2.Tag;
-                            hotspotSettings.internetGuid = interfaceData2.Guid;
+                            InterfaceData interfaceData = (InterfaceData)imagedComboBoxItem.Tag;
+                            hotspotSettings.internetGuid = interfaceData.Guid;
                             hotspotSettings.internet = true;
                         }
                     }
                     catch (Exception ex)
                     {
-                        Errors errorObj5 = new Errors();
-                        errorObj5.errorCode = 3473932291u;
-                        errorObj5.errorText = StringDecoder.GetString(-892109795);
-                        Exceptions.ShowErrorForException(errorObj5, StringDecoder.GetString(-892091647), log, ex);
+                        Errors errorObj = new Errors();
+                        errorObj.errorCode = 3473932291u;
+                        errorObj.errorText = StringDecoder.GetString(-892109795);
+                        Exceptions.ShowErrorForException(errorObj, StringDecoder.GetString(-892091647), log, ex);
                         ClientManager.GetInstance().RefreshStatus();
                     }
                     try
                     {
-                        ImagedComboBoxItem imagedComboBoxItem3 = sharingModeComboBox.SelectedItem;
-                        hotspotSettings.currentAPMode = (SharingMode)imagedComboBoxItem3.Tag;
+                        ImagedComboBoxItem imagedComboBoxItem = sharingModeComboBox.SelectedItem;
+                        hotspotSettings.currentAPMode = (SharingMode)imagedComboBoxItem.Tag;
                     }
                     catch (Exception ex)
                     {
-                        Errors errorObj6 = new Errors();
-                        errorObj6.errorCode = 3473932292u;
-                        errorObj6.errorText = StringDecoder.GetString(-892109765);
-                        Exceptions.ShowErrorForException(errorObj6, StringDecoder.GetString(-892091647), log, ex);
+                        Errors errorObj = new Errors();
+                        errorObj.errorCode = 3473932292u;
+                        errorObj.errorText = StringDecoder.GetString(-892109765);
+                        Exceptions.ShowErrorForException(errorObj, StringDecoder.GetString(-892091647), log, ex);
                         ClientManager.GetInstance().RefreshStatus();
                     }
                 }
                 catch (Exception ex)
                 {
-                    Errors errorObj7 = new Errors();
-                    errorObj7.errorCode = 3473932288u;
-                    errorObj7.errorText = StringDecoder.GetString(-892109601);
-                    Exceptions.ShowErrorForException(errorObj7, StringDecoder.GetString(-892091647), log, ex);
+                    Errors errorObj = new Errors();
+                    errorObj.errorCode = 3473932288u;
+                    errorObj.errorText = StringDecoder.GetString(-892109601);
+                    Exceptions.ShowErrorForException(errorObj, StringDecoder.GetString(-892091647), log, ex);
                     ClientManager.GetInstance().RefreshStatus();
                 }
             }
@@ -770,14 +770,14 @@ internal sealed class HotspotSettingsPanel : UserControl
                 // wireless check and the reachability check.
                 if (InterfaceHelpers.IsWireless(hotspotSettings.internetGuid, ClientManager.GetInstance().LastStatus.interfaceList))
                 {
-                    string text2 = StringDecoder.GetString(-892108939);
-                    string nameShort2 = ThemeProvider.GetTheme().NameShort;
+                    string text = StringDecoder.GetString(-892108939);
+                    string nameShort = ThemeProvider.GetTheme().NameShort;
                     if (TelemetryReporter.GetOptions().showSlowInternetWarning)
                     {
-                        WarningResult result2 = WarningPrompt.Show(nameShort2, text2);
-                        if (result2.Result == DialogResult.OK)
+                        WarningResult result = WarningPrompt.Show(nameShort, text);
+                        if (result.Result == DialogResult.OK)
                         {
-                            TelemetryReporter.GetOptions().showSlowInternetWarning = !result2.DontShowAgain;
+                            TelemetryReporter.GetOptions().showSlowInternetWarning = !result.DontShowAgain;
                             TelemetryReporter.SaveCurrentOptions();
                         }
                         else
@@ -810,14 +810,14 @@ internal sealed class HotspotSettingsPanel : UserControl
                     }
                     if (warn)
                     {
-                        string text3 = StringDecoder.GetString(-892109280);
-                        string nameShort3 = ThemeProvider.GetTheme().NameShort;
+                        string text = StringDecoder.GetString(-892109280);
+                        string nameShort = ThemeProvider.GetTheme().NameShort;
                         if (TelemetryReporter.GetOptions().showNoInternetWarning)
                         {
-                            WarningResult result3 = WarningPrompt.Show(nameShort3, text3);
-                            if (result3.Result == DialogResult.OK)
+                            WarningResult result = WarningPrompt.Show(nameShort, text);
+                            if (result.Result == DialogResult.OK)
                             {
-                                TelemetryReporter.GetOptions().showNoInternetWarning = !result3.DontShowAgain;
+                                TelemetryReporter.GetOptions().showNoInternetWarning = !result.DontShowAgain;
                                 TelemetryReporter.SaveCurrentOptions();
                             }
                             else
@@ -1408,10 +1408,10 @@ internal sealed class HotspotSettingsPanel : UserControl
                 HotspotSettings selected = null;
                 if (clonableNetworks.Length < 1)
                 {
-                    Errors errorObj2 = new Errors();
-                    errorObj2.errorCode = 3473944577u;
-                    errorObj2.errorText = ThemeProvider.GetTheme().NameShort + StringDecoder.GetString(-892139632) + ThemeProvider.GetTheme().NameShort + StringDecoder.GetString(-892139926);
-                    Exceptions.ShowError(errorObj2, StringDecoder.GetString(-892140015), log);
+                    Errors errorObj = new Errors();
+                    errorObj.errorCode = 3473944577u;
+                    errorObj.errorText = ThemeProvider.GetTheme().NameShort + StringDecoder.GetString(-892139632) + ThemeProvider.GetTheme().NameShort + StringDecoder.GetString(-892139926);
+                    Exceptions.ShowError(errorObj, StringDecoder.GetString(-892140015), log);
                     ClientManager.GetInstance().RefreshStatus();
                 }
                 else
@@ -3176,13 +3176,13 @@ internal sealed class HotspotSettingsPanel : UserControl
                 }
 
                 int index = 0;
-                foreach (ImagedComboBoxItem cbi2 in sharingModeComboBox.Items)
+                foreach (ImagedComboBoxItem cbi in sharingModeComboBox.Items)
                 {
                     try
                     {
-                        if (cbi2 != null)
+                        if (cbi != null)
                         {
-                            SharingMode sm = (SharingMode)cbi2.Tag;
+                            SharingMode sm = (SharingMode)cbi.Tag;
                             // A mode counts as the saved one only when both its type and its
                             // encryption match. Otherwise the first mode is selected below.
                             if (sm.mode.Equals(hotspotSettings.currentAPMode.mode) && sm.enc.Equals(hotspotSettings.currentAPMode.enc))
@@ -3428,9 +3428,9 @@ internal sealed class HotspotSettingsPanel : UserControl
             if (!selected)
             {
                 int index2 = 0;
-                foreach (ImagedComboBoxItem cbi2 in accessPointComboBox.Items)
+                foreach (ImagedComboBoxItem cbi in accessPointComboBox.Items)
                 {
-                    InterfaceData iData = (InterfaceData)cbi2.Tag;
+                    InterfaceData iData = (InterfaceData)cbi.Tag;
                     foreach (SharingMode sharingMode in iData.SupportedModes)
                     {
                         if (sharingMode.mode == SharingType.AP)
@@ -3450,12 +3450,12 @@ internal sealed class HotspotSettingsPanel : UserControl
             if (!selected)
             {
                 int index3 = 0;
-                foreach (ImagedComboBoxItem cbi3 in accessPointComboBox.Items)
+                foreach (ImagedComboBoxItem cbi in accessPointComboBox.Items)
                 {
-                    InterfaceData iData2 = (InterfaceData)cbi3.Tag;
-                    foreach (SharingMode sharingMode2 in iData2.SupportedModes)
+                    InterfaceData iData = (InterfaceData)cbi.Tag;
+                    foreach (SharingMode sharingMode in iData.SupportedModes)
                     {
-                        if (sharingMode2.mode == SharingType.ADHOC)
+                        if (sharingMode.mode == SharingType.ADHOC)
                         {
                             accessPointComboBox.SelectedIndex = index3;
                             selected = true;
@@ -3472,12 +3472,12 @@ internal sealed class HotspotSettingsPanel : UserControl
             if (!selected)
             {
                 int index4 = 0;
-                foreach (ImagedComboBoxItem cbi4 in accessPointComboBox.Items)
+                foreach (ImagedComboBoxItem cbi in accessPointComboBox.Items)
                 {
-                    InterfaceData iData3 = (InterfaceData)cbi4.Tag;
-                    foreach (SharingMode sharingMode3 in iData3.SupportedModes)
+                    InterfaceData iData = (InterfaceData)cbi.Tag;
+                    foreach (SharingMode sharingMode in iData.SupportedModes)
                     {
-                        if (sharingMode3.mode == SharingType.ETHER)
+                        if (sharingMode.mode == SharingType.ETHER)
                         {
                             accessPointComboBox.SelectedIndex = index4;
                             selected = true;
