@@ -13,7 +13,7 @@ using Xunit;
 using SC = Ixledor.ServiceComms.IxledorNOWServiceClient;
 
 /// <summary>
-/// The hotspot service (002). Each test runs with HOME and XDG_CONFIG_HOME in a fresh temporary
+/// The hotspot service (FenteLix). Each test runs with HOME and XDG_CONFIG_HOME in a fresh temporary
 /// folder and fresh settings; the service is hosted in-process on a free 127.0.0.1 port.
 /// </summary>
 public class ServiceTests : IDisposable

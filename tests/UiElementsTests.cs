@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Ixledor.UiElements;
 using Xunit;
 
-// Controls of 004 in a real Form (run under xvfb-run mono).
+// Controls of Ixledor.UiElements in a real Form (run under xvfb-run mono).
 public class UiElementsTests
 {
     static Form Host(params Control[] controls)
