@@ -14,12 +14,13 @@ using F = FenteLix;
 using Xunit;
 
 // FenteLix's service with the state, status, start, stop, reload and clonable networks a test
-// gives it; every other operation is the real one.
+// gives it, recording the plugin settings it is sent; every other operation is the real one.
 public class ScriptedService : F.IxledorNOWService, F.IxledorWCF
 {
 	public static F.IxledorState State;
 	public static F.SharingStatus Status;
 	public static F.HotspotSettings[] Networks = new F.HotspotSettings[0];
+	public static List<string> SentSettings = new List<string>();
 
 	F.IxledorState F.IxledorWCF.GetState() { return State; }
 	F.SharingStatus F.IxledorWCF.GetStatus() { return Status; }
@@ -27,6 +28,7 @@ public class ScriptedService : F.IxledorNOWService, F.IxledorWCF
 	F.ActionResult F.IxledorWCF.StartWith(F.HotspotSettings s) { State.data = s; Status = F.SharingStatus.Enabled; return new F.ActionResult(); }
 	F.ActionResult F.IxledorWCF.ReloadWith(F.HotspotSettings s) { State.data = s; return new F.ActionResult(); }
 	F.ActionResult F.IxledorWCF.Stop() { Status = F.SharingStatus.Disabled; return new F.ActionResult(); }
+	void F.IxledorWCF.SetPluginSetting(string plugin, PluginSetting s) { SentSettings.Add(plugin + " " + s.Name + "=" + s.Value); }
 }
 
 // The main window, ClientManager and the hotspot settings panel, run under xvfb-run mono. The UI
@@ -126,6 +128,7 @@ public class UiTests : IDisposable
 	{
 		ScriptedService.State = new F.IxledorState { data = settings, interfaceList = interfaces };
 		ScriptedService.Status = F.SharingStatus.Disabled;
+		ScriptedService.SentSettings.Clear();
 		host = Open(() =>
 		{
 			ServiceHost scripted = new ServiceHost(typeof(ScriptedService));
@@ -416,12 +419,14 @@ public class UiTests : IDisposable
 		settings.AcceptButton.PerformClick();
 		Assert.True(settings.Visible);
 		Assert.Equal("x", Setting(panel).Value);
+		Assert.Empty(ScriptedService.SentSettings);
 
 		box.Text = "42";
 		settings.AcceptButton.PerformClick();
 		Application.DoEvents();
 		Assert.False(settings.Visible);
 		Assert.Equal("42", Setting(panel).Value);
+		Assert.Equal(new[] { "p1 Port=42" }, ScriptedService.SentSettings);
 		Assert.Equal("", Error(panel, "internet"));
 		SC.InterfaceData second = null;
 		foreach (ImagedComboBoxItem item in Ctl<ImagedComboBox>(panel, "internetComboBox").Items)

@@ -2,16 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using log4net;
 using Ixledor.Plugin.Settings;
 using Ixledor.Plugin.Settings.Validation;
+using Ixledor.ServiceComms.IxledorNOWServiceClient;
 
 /// <summary>
 /// Edits the plugin settings of an adapter. Save checks every value with its setting's
-/// validation; only when all pass are the values written into the collections and the saved
-/// handlers told.
+/// validation; only when all pass are the values written into the collections, sent to the
+/// service and the saved handlers told.
 /// </summary>
 internal sealed class SettingsWindow : Form
 {
+    private static readonly ILog log = LogManager.GetLogger(typeof(SettingsWindow));
     public delegate void SettingsSavedHandler(string guid, PluginSettingCollection[] settings);
 
     private SettingsSavedHandler saved;
@@ -89,6 +92,27 @@ internal sealed class SettingsWindow : Form
         foreach (KeyValuePair<PluginSetting, object> pair in values)
         {
             pair.Key.Value = pair.Value;
+        }
+        IxledorWCFClient client = null;
+        try
+        {
+            client = new IxledorWCFClient();
+            foreach (PluginSettingCollection collection in collections)
+            {
+                foreach (PluginSetting setting in collection.settings.Values)
+                {
+                    client.SetPluginSetting(collection.guid ?? collection.name, setting);
+                }
+            }
+            client.Close();
+        }
+        catch (Exception ex)
+        {
+            log.Error("The plugin settings could not be sent to the service.", ex);
+            if (client != null)
+            {
+                client.Abort();
+            }
         }
         if (saved != null)
         {
