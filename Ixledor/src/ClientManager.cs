@@ -376,7 +376,7 @@ internal sealed class ClientManager
         }
     }
 
-    private static void Call(Action<IxledorWCFClient> call)
+    internal static void Call(Action<IxledorWCFClient> call)
     {
         IxledorWCFClient client = null;
         try

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using log4net;
 using Ixledor.Plugin.Settings;
 using Ixledor.Plugin.Settings.Validation;
-using Ixledor.ServiceComms.IxledorNOWServiceClient;
 
 /// <summary>
 /// Edits the plugin settings of an adapter. Save checks every value with its setting's
@@ -93,26 +92,22 @@ internal sealed class SettingsWindow : Form
         {
             pair.Key.Value = pair.Value;
         }
-        IxledorWCFClient client = null;
         try
         {
-            client = new IxledorWCFClient();
-            foreach (PluginSettingCollection collection in collections)
+            ClientManager.Call(client =>
             {
-                foreach (PluginSetting setting in collection.settings.Values)
+                foreach (PluginSettingCollection collection in collections)
                 {
-                    client.SetPluginSetting(collection.guid ?? collection.name, setting);
+                    foreach (PluginSetting setting in collection.settings.Values)
+                    {
+                        client.SetPluginSetting(collection.guid ?? collection.name, setting);
+                    }
                 }
-            }
-            client.Close();
+            });
         }
         catch (Exception ex)
         {
             log.Error("The plugin settings could not be sent to the service.", ex);
-            if (client != null)
-            {
-                client.Abort();
-            }
         }
         if (saved != null)
         {
